@@ -1,0 +1,36 @@
+using System;
+using System.Collections;
+
+namespace Vision.DataAccess
+{
+	/// <summary>
+	/// Summary description for Sql2000DbFactory.
+	/// </summary>
+	public class Sql2000DbFactory : SqlDBFactory
+	{
+        /// <summary>
+        /// Initializes a new instance of the <see cref="Sql2000DbFactory"/> class
+        /// </summary>
+        /// <param name="a_htParams">parameters</param>
+        /// <remarks>This constructor is obsolete. Use <see cref="DbObjects.CreateDBFactory(ClientParams)"/>.</remarks>
+        [Obsolete("Korzystaj z funkcji DbObjects.CreateDBFactory(ClientParams)")]
+		public Sql2000DbFactory(Hashtable a_htParams) : base (a_htParams)
+		{
+		}
+        /// <summary>Initializes a new instance of the <see cref="Sql2000DbFactory"/> class</summary>
+        /// <param name="a_oParams">client parameters</param>
+        public Sql2000DbFactory(ClientParams a_oParams) : base(a_oParams) { }
+
+		#region IDBFactory Members
+
+		/// <summary>
+		/// Only the formatter differs; all other behaviour comes from SqlDBFactory.
+		/// </summary>
+		public override SqlFormatter GetFormatterInstance()
+		{
+			return new SqlServer2000Formatter(this);
+		}
+
+		#endregion
+	}
+}
