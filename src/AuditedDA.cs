@@ -1,5 +1,4 @@
 using System;
-using Vision.VisualDB;
 
 namespace Vision.DataAccess
 {

@@ -4,7 +4,6 @@ using System.Data;
 using System.Reflection;
 using Vision.DataAccess.EntityFeatures;
 using Vision.DataAccess.Properties;
-using Vision.VisualDB;
 
 namespace Vision.DataAccess
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data;
 using System.Data.OleDb;
 using System.Data.OracleClient;
-using su = Vision.DataAccess.SafeUtilities;
 using Vision.DataAccess.DBSchemaInfo;
 
 namespace Vision.DataAccess

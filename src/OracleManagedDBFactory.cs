@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data;
 using System.Data.OleDb;
 using Vision.DataAccess.DBSchemaInfo;
-using su = Vision.DataAccess.SafeUtilities;
 
 #pragma warning disable 0618
 

@@ -103,7 +103,7 @@ namespace Vision.DataAccess
 					new ArrayList( m_vfSrcField.SrcTable.m_arlStartPath ) : new ArrayList();
 			}
 
-			m_vfDstField.SrcTable.RelPath.Add( new DictionaryEntry(this, a_bInnerJoin ? SqlFormatter.JoinType.Inner : SqlFormatter.JoinType.Outer ) );
+			m_vfDstField.SrcTable.RelPath.Add( new DictionaryEntry(this, a_bInnerJoin ? SqlFormatter.JoinType.InnerJoin : SqlFormatter.JoinType.LeftJoin ) );
 
 			return m_vfDstField.SrcTable;
 		}

@@ -57,7 +57,7 @@ namespace Vision.DataAccess.CommandAppenders
         /// </summary>
         private void SaveHistory(DataAccess a_daCurrent, Entity a_modifiedEntity)
         {
-            DBFactory db = DBObjects.CreateDBFactory(m_params);
+            DBClassFactory db = DBObjects.CreateDBFactory(m_params);
             SqlFormatter sqlWryter = db.GetFormatterInstance();
             sqlWryter.AddTable(m_strHistroryTableName);
 

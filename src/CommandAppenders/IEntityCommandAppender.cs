@@ -1,6 +1,5 @@
 using System.Dynamic;
 
-using Vision.Data;
 using Vision.DataAccess.Utils;
 
 namespace Vision.DataAccess.CommandAppenders

@@ -351,7 +351,7 @@ namespace Vision.DataAccess.DBSchema
             sbView.Append(a_strProperty);
             sbView.Append(Properties.Resources.Wartosc);
             sbView.Append(a_strValue);
-            sbView.Append(Environment.NewLine);
+            sbView.Append(System.Environment.NewLine);
 			return sbView.ToString();
 		}
 		#region IComparable Members

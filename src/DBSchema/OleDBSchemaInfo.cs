@@ -190,7 +190,7 @@ namespace Vision.DataAccess.DBSchema
             {
                 sbConcat.Append(v_Current.ToString());
                 sbConcat.Append(Properties.Resources.WystepujeTylkoWTejBazie);
-                sbConcat.Append(Environment.NewLine);
+                sbConcat.Append(System.Environment.NewLine);
             }
             return sbConcat.ToString();
         }

@@ -151,7 +151,7 @@ namespace Vision.DataAccess.DBSchema
 		{
 			StringBuilder sbConcat = new StringBuilder();
 			sbConcat.Append(a_odbsrView);
-			sbConcat.Append(Environment.NewLine);
+			sbConcat.Append(System.Environment.NewLine);
 			return sbConcat.ToString();
 		}
 		#region IComparable Members

@@ -625,7 +625,7 @@ namespace Vision.DataAccess.DBSchema
 			sb.Append(Vision.DataAccess.Properties.Resources.Kolumna);
 			sb.Append(a_strColumnName);
 			sb.Append(Vision.DataAccess.Properties.Resources.WystepujeTylkoWTymKluczu);
-			sb.Append(Environment.NewLine);
+			sb.Append(System.Environment.NewLine);
 			return sb.ToString();
 		}
 
@@ -637,7 +637,7 @@ namespace Vision.DataAccess.DBSchema
 			sb.Append(a_strProperty);
             sb.Append(Vision.DataAccess.Properties.Resources.Wartosc);
 			sb.Append(a_strValue);
-			sb.Append(Environment.NewLine);
+			sb.Append(System.Environment.NewLine);
 			return sb.ToString();
 		}
 

@@ -288,7 +288,7 @@ namespace Vision.DataAccess.DBSchemaInfo
             string strLowCase = a_strServerName.ToLower();
             if (strLowCase == "(local)" || strLowCase == "localhost")
             {
-                return Environment.MachineName;
+                return System.Environment.MachineName;
             }
             return a_strServerName;
         }

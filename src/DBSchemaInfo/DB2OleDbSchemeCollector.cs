@@ -4,7 +4,6 @@ using System.Data.OleDb;
 using System.Text;
 using System.Collections.Generic;
 using su;
-using suDB;
 
 namespace Vision.DataAccess.DBSchemaInfo
 {
@@ -411,7 +410,7 @@ namespace Vision.DataAccess.DBSchemaInfo
 			m_dObjectsComments = new Dictionary<string, string>();
 
 			StringBuilder strb;
-			string sqOpenQuery = @"select tabschema, tabname, colname, typename, remarks " + Environment.NewLine;
+			string sqOpenQuery = @"select tabschema, tabname, colname, typename, remarks " + System.Environment.NewLine;
 			sqOpenQuery += @"from syscat.columns ";
 
 			ContinueOpenConnection();

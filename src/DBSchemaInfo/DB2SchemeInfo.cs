@@ -2,7 +2,6 @@ using System.Data.OleDb;
 using System.Text;
 using System.Collections.Generic;
 using su;
-using suDB;
 
 namespace Vision.DataAccess.DBSchemaInfo
 {

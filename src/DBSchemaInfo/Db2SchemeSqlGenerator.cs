@@ -112,7 +112,7 @@ namespace Vision.DataAccess.DBSchemaInfo
 		{
 			get
 			{
-				return DataAccess.DBSchemaInfo.SqlDataTypeMap.GetProviderMapType(ClientParams.DataSourceTypes.IbmDb2v8);
+				return DBSchemaInfo.SqlDataTypeMap.GetProviderMapType(ClientParams.DataSourceTypes.IbmDb2v8);
 			}
 		}
 	}

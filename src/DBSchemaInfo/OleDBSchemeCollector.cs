@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.OleDb;
 using System.Collections.Generic;
-using Vision.FRMDB;
 
 namespace Vision.DataAccess.DBSchemaInfo
 {

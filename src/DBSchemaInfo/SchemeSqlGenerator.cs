@@ -382,7 +382,7 @@ namespace Vision.DataAccess.DBSchemaInfo
 						string sql = GenerateDropIndex(index);
 						if (!string.IsNullOrEmpty(sql))
 						{
-							sb.Insert(0, sql + Environment.NewLine);
+							sb.Insert(0, sql + System.Environment.NewLine);
 						}
 					}
 				}
@@ -395,7 +395,7 @@ namespace Vision.DataAccess.DBSchemaInfo
 					string sql = GenerateDropTableForeignKeys(schemeTable);
 					if (!string.IsNullOrEmpty(sql))
 					{
-						sb.Insert(0, sql + Environment.NewLine);
+						sb.Insert(0, sql + System.Environment.NewLine);
 					}
 				}
 			}
@@ -407,7 +407,7 @@ namespace Vision.DataAccess.DBSchemaInfo
 					string sql = GenerateDropTablePrimaryKey(schemeTable);
 					if (!string.IsNullOrEmpty(sql))
 					{
-						sb.Insert(0, sql + Environment.NewLine);
+						sb.Insert(0, sql + System.Environment.NewLine);
 					}
 				}
 			}
@@ -416,7 +416,7 @@ namespace Vision.DataAccess.DBSchemaInfo
 			{
 				foreach (SchemeTable schemeTable in sortedTables)
 				{
-					sb.Insert(0, GenerateDropTable(schemeTable) + Environment.NewLine);
+					sb.Insert(0, GenerateDropTable(schemeTable) + System.Environment.NewLine);
 				}
 			}
 

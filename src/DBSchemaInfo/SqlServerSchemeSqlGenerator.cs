@@ -181,7 +181,7 @@ namespace Vision.DataAccess.DBSchemaInfo
 		{
 			get
 			{
-				return DataAccess.DBSchemaInfo.SqlDataTypeMap.GetProviderMapType(ClientParams.DataSourceTypes.SqlServer);
+				return DBSchemaInfo.SqlDataTypeMap.GetProviderMapType(ClientParams.DataSourceTypes.SqlServer);
 			}
 		}
 

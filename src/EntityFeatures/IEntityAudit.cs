@@ -1,6 +1,4 @@
 using System; 
-using Vision.Data;
-using Vision.Data.Attributes;
 using Vision.DataAccess.CommandAppenders;
 using Vision.DataAccess.DBSchemaInfo;
 using Vision.DataAccess.Utils;

@@ -1,7 +1,5 @@
 using System; 
 using System.Runtime.Remoting; 
-using Vision.Data;
-using Vision.Data.Attributes;
 using Vision.DataAccess.CommandAppenders;
 using Vision.DataAccess.DBSchemaInfo;
 using Vision.DataAccess.Utils;

@@ -1,4 +1,3 @@
-using Vision.Data.Attributes;
 using Vision.DataAccess.Utils;
 using Vision.Utility;
 
