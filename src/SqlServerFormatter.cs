@@ -1,0 +1,460 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using System.Text;
+using System.Text.RegularExpressions;
+using Vision.DataAccess.Properties;
+
+namespace Vision.DataAccess
+{
+    /// <summary>
+    /// Formatter dla MS SQL Server (T-SQL): parametry "@", nazwy ujmowane w [ ], napisy jako N'...'.
+    /// SqlServer2000Formatter (a za nim 2005/2008) dziedziczy po nim i nadpisuje stronicowanie.
+    /// </summary>
+    public class SqlServerFormatter : SqlFormatter
+    {
+        /// <summary>
+        /// Słowa zarezerwowane T-SQL. Nazwa równa któremuś z nich jest ujmowana w [ ].
+        /// </summary>
+        private static readonly HashSet<string> Sm_hsReservedWords = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "ADD", "ALL", "ALTER", "AND", "ANY", "AS", "ASC", "AUTHORIZATION", "BACKUP", "BEGIN", "BETWEEN",
+            "BREAK", "BROWSE", "BULK", "BY", "CASCADE", "CASE", "CHECK", "CHECKPOINT", "CLOSE", "CLUSTERED",
+            "COALESCE", "COLLATE", "COLUMN", "COMMIT", "COMPUTE", "CONSTRAINT", "CONTAINS", "CONTAINSTABLE",
+            "CONTINUE", "CONVERT", "CREATE", "CROSS", "CURRENT", "CURRENT_DATE", "CURRENT_TIME",
+            "CURRENT_TIMESTAMP", "CURRENT_USER", "CURSOR", "DATABASE", "DBCC", "DEALLOCATE", "DECLARE",
+            "DEFAULT", "DELETE", "DENY", "DESC", "DISK", "DISTINCT", "DISTRIBUTED", "DOUBLE", "DROP", "DUMP",
+            "ELSE", "END", "ERRLVL", "ESCAPE", "EXCEPT", "EXEC", "EXECUTE", "EXISTS", "EXIT", "EXTERNAL",
+            "FETCH", "FILE", "FILLFACTOR", "FOR", "FOREIGN", "FREETEXT", "FREETEXTTABLE", "FROM", "FULL",
+            "FUNCTION", "GOTO", "GRANT", "GROUP", "HAVING", "HOLDLOCK", "IDENTITY", "IDENTITY_INSERT",
+            "IDENTITYCOL", "IF", "IN", "INDEX", "INNER", "INSERT", "INTERSECT", "INTO", "IS", "JOIN", "KEY",
+            "KILL", "LEFT", "LIKE", "LINENO", "LOAD", "MERGE", "NATIONAL", "NOCHECK", "NONCLUSTERED", "NOT",
+            "NULL", "NULLIF", "OF", "OFF", "OFFSETS", "ON", "OPEN", "OPENDATASOURCE", "OPENQUERY",
+            "OPENROWSET", "OPENXML", "OPTION", "OR", "ORDER", "OUTER", "OVER", "PERCENT", "PIVOT", "PLAN",
+            "PRECISION", "PRIMARY", "PRINT", "PROC", "PROCEDURE", "PUBLIC", "RAISERROR", "READ", "READTEXT",
+            "RECONFIGURE", "REFERENCES", "REPLICATION", "RESTORE", "RESTRICT", "RETURN", "REVERT", "REVOKE",
+            "RIGHT", "ROLLBACK", "ROWCOUNT", "ROWGUIDCOL", "RULE", "SAVE", "SCHEMA", "SECURITYAUDIT", "SELECT",
+            "SESSION_USER", "SET", "SETUSER", "SHUTDOWN", "SOME", "STATISTICS", "SYSTEM_USER", "TABLE",
+            "TABLESAMPLE", "TEXTSIZE", "THEN", "TO", "TOP", "TRAN", "TRANSACTION", "TRIGGER", "TRUNCATE",
+            "TSEQUAL", "UNION", "UNIQUE", "UNPIVOT", "UPDATE", "UPDATETEXT", "USE", "USER", "VALUES", "VARYING",
+            "VIEW", "WAITFOR", "WHEN", "WHERE", "WHILE", "WITH", "WRITETEXT"
+        };
+
+        /// <summary>
+        /// Tekst z którymś z tych znaków to wyrażenie (np. "T.POLE ALIAS" z listy pól) albo nazwa już
+        /// ujęta - nie ujmujemy go w całości w [ ].
+        /// </summary>
+        private static readonly char[] Sm_expressionChars = new char[] { '.', '[', ']', '\'', '"' };
+
+        public SqlServerFormatter(DBClassFactory a_DBClassFactory)
+            : base(a_DBClassFactory)
+        {
+            m_strParamSeparator = "@";
+            this.UsingParameters = true;
+        }
+
+        #region SELECT
+
+        /// <summary>
+        /// When UsingParameters2 is false, the parameter markers are replaced in the text, giving a
+        /// plain SQL string.
+        /// </summary>
+        public override string ReturnSelectQuery()
+        {
+            StringBuilder sb = new StringBuilder(ReturnSelQuery());
+
+            if (!UsingParameters2)
+                ChangeParameters(sb);
+
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// Sets the command text and then attaches the collected parameters (the list is cleared).
+        /// </summary>
+        public override void FillSelectCommand(IDbCommand a_idcCommSelect)
+        {
+            if (a_idcCommSelect == null)
+                throw new ArgumentNullException();
+
+            a_idcCommSelect.CommandText = ReturnSelQuery();
+            InsertParameters(a_idcCommSelect);
+        }
+
+        /// <summary>
+        /// SELECT, FROM, JOINy, WHERE, GROUP BY i ORDER BY w tej kolejności. Bez pól zwraca pusty napis.
+        /// </summary>
+        private string ReturnSelQuery()
+        {
+            StringBuilder sbQuery = new StringBuilder();
+            StringBuilder sbFields = new StringBuilder(GetFieldList());
+            StringBuilder sbRelation = new StringBuilder(m_SqlRelType.GetRelation(this));
+
+            if (sbFields.Length <= 0)
+                return string.Empty;
+
+            // Spacja na końcu - JOIN albo WHERE dopisujemy bezpośrednio za nią
+            sbQuery.AppendFormat("SELECT {0} FROM {1} ", sbFields, GetTableList());
+
+            AppendJoins(sbQuery);
+
+            if (sbRelation.Length > 0)
+                sbQuery.AppendFormat("WHERE {0}", sbRelation);
+
+            if (m_sbGroupBy.Length > 0)
+                sbQuery.AppendFormat(" GROUP BY {0}", m_sbGroupBy);
+
+            if (m_bIncludeOrderBy && m_sbOrderBy.Length > 0)
+                sbQuery.AppendFormat(" ORDER BY {0}", m_sbOrderBy);
+
+            return sbQuery.ToString();
+        }
+
+        /// <summary>
+        /// Join bez aliasu używa nazwy tabeli; join z aliasem może mieć podzapytanie jako źródło
+        /// i kwalifikuje pole slave aliasem. Każdy join kończy się spacją.
+        /// </summary>
+        private void AppendJoins(StringBuilder sbQuery)
+        {
+            foreach (Join oJoin in m_arlJoins)
+            {
+                string strJoinType = JoinTypeToString(oJoin);
+
+                if (oJoin.m_strTableAlias == null)
+                {
+                    if (oJoin.m_SqlRelType == null)
+                        sbQuery.AppendFormat("{0} {1} ON {2} = {3} ", strJoinType, FormatField(oJoin.m_strTable), oJoin.m_strMasterField, oJoin.m_strSlaveField);
+                    else
+                        sbQuery.AppendFormat("{0} {1} ON ({2}) ", strJoinType, FormatField(oJoin.m_strTable), oJoin.m_SqlRelType.GetRelation(this));
+                }
+                else
+                {
+                    string strTableName;
+
+                    if (oJoin.m_SubQuery != null)
+                        strTableName = string.Format("({0})", oJoin.m_SubQuery.ReturnSelectQuery());
+                    else
+                        strTableName = FormatField(oJoin.m_strTable);
+
+                    if (oJoin.m_SqlRelType == null)
+                        sbQuery.AppendFormat("{0} {1} {2} ON {3} = {2}.{4} ", strJoinType, strTableName, FormatField(oJoin.m_strTableAlias), oJoin.m_strMasterField, oJoin.m_strSlaveField);
+                    else
+                        sbQuery.AppendFormat("{0} {1} {2} ON ({3}) ", strJoinType, strTableName, FormatField(oJoin.m_strTableAlias), oJoin.m_SqlRelType.GetRelation(this));
+                }
+            }
+        }
+
+        private static string JoinTypeToString(Join a_join)
+        {
+            switch (a_join.m_eJoinType)
+            {
+                case JoinType.InnerJoin:
+                    return "INNER JOIN";
+                case JoinType.LeftJoin:
+                    return "LEFT JOIN";
+                case JoinType.RightJoin:
+                    return "RIGHT JOIN";
+                default:
+                    return "";
+            }
+        }
+
+        #endregion
+
+        #region Funkcje Stronicowania
+
+        public override string ReturnSelectPagedQuery(string a_strCmd, int a_nBegin, int a_nEnd, string a_strFieldID, AdditionalParameters additionalParameters)
+        {
+            return ReturnSelectPagedQuery(a_strCmd, a_nBegin, a_nEnd, a_strFieldID, string.Empty, string.Empty, additionalParameters);
+        }
+
+        /// <summary>
+        /// Ogólny SQL Server (bez określonej wersji) stronicuje tylko przez TOP, czyli tylko pierwszą
+        /// stronę (a_nBegin = 0, wiersze 1..a_nEnd). Dalsze strony wymagają ROW_NUMBER albo złączenia
+        /// z SqlServer2000Formatter/SqlServer2005Formatter (typy SqlServer2000/2005/2008).
+        /// </summary>
+        public override string ReturnSelectPagedQuery(string a_strCmd, int a_nBegin, int a_nEnd, string a_strFieldID, string a_strSortBy, string a_strSortByField, AdditionalParameters additionalParameters)
+        {
+            if (a_strCmd == null)
+                throw new ArgumentNullException("a_strCmd");
+            if (a_nBegin > 0)
+                throw new NotSupportedException("SqlServerFormatter: stronicowanie od rekordu > 0 wymaga typu bazy SqlServer2000, SqlServer2005 lub SqlServer2008.");
+
+            string strCmd;
+            // Część WITH (CTE) musi stać przed SELECT TOP
+            if (!GetWithCommand(a_strCmd, out strCmd, out string strWithCommand))
+                strCmd = a_strCmd.TrimStart();
+
+            if (!strCmd.StartsWith("SELECT", StringComparison.OrdinalIgnoreCase))
+                throw new ArgumentException("Zapytanie do stronicowania musi zaczynać się od SELECT.", "a_strCmd");
+
+            strCmd = strCmd.Remove(0, 6).TrimStart();
+
+            string strDistinctCommand = string.Empty;
+            if (Regex.IsMatch(strCmd, @"^DISTINCT\b", RegexOptions.IgnoreCase))
+            {
+                // DISTINCT musi stać przed TOP
+                strCmd = strCmd.Remove(0, 8).TrimStart();
+                strDistinctCommand = "DISTINCT ";
+            }
+
+            // ORDER BY przed ostatnim ")" należy do podzapytania - wtedy sortowanie zaczynamy od nowa
+            int nOrderIndex = strCmd.LastIndexOf("ORDER BY", StringComparison.OrdinalIgnoreCase);
+            bool bHasOrder = nOrderIndex >= 0 && nOrderIndex > strCmd.LastIndexOf(')');
+
+            List<string> listOrder = new List<string>();
+            if (!string.IsNullOrEmpty(a_strSortByField))
+                listOrder.Add(string.Format("{0} {1}", FormatSortField(a_strSortByField), FormatSortDirection(a_strSortBy)));
+
+            // Klucz na końcu - kolejność wierszy musi być jednoznaczna
+            if (!string.IsNullOrEmpty(a_strFieldID)
+                && (additionalParameters == null || !additionalParameters.DontAttachPrimaryKeyToOrderBy)
+                && !(bHasOrder && strCmd.IndexOf(a_strFieldID, nOrderIndex, StringComparison.OrdinalIgnoreCase) >= 0))
+                listOrder.Add(a_strFieldID);
+
+            if (listOrder.Count > 0)
+                strCmd += (bHasOrder ? ", " : " ORDER BY ") + string.Join(", ", listOrder);
+
+            return string.Format("{0}SELECT {1}TOP {2} {3}", strWithCommand, strDistinctCommand, a_nEnd, strCmd);
+        }
+
+        private static string FormatSortField(string a_strField)
+        {
+            string strName = a_strField.Trim();
+            if (strName.Length > 1 && strName[0] == '[' && strName[strName.Length - 1] == ']')
+                strName = strName.Substring(1, strName.Length - 2).Replace("]]", "]");
+            return "[" + strName.Replace("]", "]]") + "]";
+        }
+
+        private static string FormatSortDirection(string a_strSortBy)
+        {
+            return string.Equals((a_strSortBy ?? string.Empty).Trim(), "DESC", StringComparison.OrdinalIgnoreCase) ? "DESC" : "ASC";
+        }
+
+        /// <summary>
+        /// Oddziela początkowe WITH (jedno lub kilka CTE rozdzielonych przecinkami) od SELECT, przed
+        /// którym stoi. a_strWith kończy się spacją, a_strSelect zaczyna się od SELECT. Bez WITH na
+        /// początku zwraca false, a_strSelect = a_strCmd i a_strWith = "".
+        /// </summary>
+        protected bool GetWithCommand(string a_strCmd, out string a_strSelect, out string a_strWith)
+        {
+            a_strSelect = a_strCmd;
+            a_strWith = string.Empty;
+
+            if (string.IsNullOrEmpty(a_strCmd))
+                return false;
+
+            string strCmd = a_strCmd.TrimStart();
+            // ";WITH" - średnik chroniący CTE przed poprzednim poleceniem
+            int nStart = 0;
+            if (strCmd.Length > 0 && strCmd[0] == ';')
+                nStart = 1;
+            while (nStart < strCmd.Length && char.IsWhiteSpace(strCmd[nStart]))
+                nStart++;
+
+            if (string.Compare(strCmd, nStart, "WITH", 0, 4, StringComparison.OrdinalIgnoreCase) != 0
+                || strCmd.Length <= nStart + 4 || IsIdentifierChar(strCmd[nStart + 4]))
+                return false;
+
+            int nDepth = 0;
+            int i = nStart + 4;
+            while (i < strCmd.Length)
+            {
+                char c = strCmd[i];
+                if (c == '\'')
+                    i = SkipQuoted(strCmd, i, '\'');
+                else if (c == '[')
+                    i = SkipQuoted(strCmd, i, ']');
+                else if (c == '"')
+                    i = SkipQuoted(strCmd, i, '"');
+                else if (c == '-' && i + 1 < strCmd.Length && strCmd[i + 1] == '-')
+                {
+                    int nEnd = strCmd.IndexOf('\n', i);
+                    i = nEnd < 0 ? strCmd.Length : nEnd + 1;
+                }
+                else if (c == '/' && i + 1 < strCmd.Length && strCmd[i + 1] == '*')
+                {
+                    int nEnd = strCmd.IndexOf("*/", i + 2, StringComparison.Ordinal);
+                    i = nEnd < 0 ? strCmd.Length : nEnd + 2;
+                }
+                else if (c == '(')
+                {
+                    nDepth++;
+                    i++;
+                }
+                else if (c == ')')
+                {
+                    nDepth--;
+                    i++;
+                }
+                else if (nDepth == 0 && !IsIdentifierChar(strCmd[i - 1])
+                    && string.Compare(strCmd, i, "SELECT", 0, 6, StringComparison.OrdinalIgnoreCase) == 0
+                    && (i + 6 >= strCmd.Length || !IsIdentifierChar(strCmd[i + 6])))
+                {
+                    // Pierwszy SELECT poza nawiasami to zapytanie główne - CTE są zawsze w nawiasach
+                    a_strWith = strCmd.Substring(0, i).TrimEnd() + " ";
+                    a_strSelect = strCmd.Substring(i);
+                    return true;
+                }
+                else
+                    i++;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Zwraca pozycję za znakiem zamykającym; podwojony znak zamykający (np. '' albo ]]) jest
+        /// częścią tekstu.
+        /// </summary>
+        private static int SkipQuoted(string a_strText, int a_nStart, char a_cClose)
+        {
+            int i = a_nStart + 1;
+            while (i < a_strText.Length)
+            {
+                if (a_strText[i] == a_cClose)
+                {
+                    if (i + 1 < a_strText.Length && a_strText[i + 1] == a_cClose)
+                        i += 2;
+                    else
+                        return i + 1;
+                }
+                else
+                    i++;
+            }
+            return a_strText.Length;
+        }
+
+        private static bool IsIdentifierChar(char a_c)
+        {
+            return char.IsLetterOrDigit(a_c) || a_c == '_' || a_c == '@' || a_c == '#' || a_c == '$';
+        }
+
+        #endregion
+
+        #region DBdependant methods
+
+        public override string GetCurrentTime()
+        {
+            return "GETDATE()";
+        }
+
+        /// <summary>
+        /// Identyfikator wstawiony w bieżącym zakresie (wyzwalacze go nie zmieniają).
+        /// </summary>
+        public override string GetLastId()
+        {
+            return "SCOPE_IDENTITY()";
+        }
+
+        /// <summary>
+        /// SqlDBFactory.ExecuteInsert dokleja to zapytanie po "INSERT ...;" w tej samej paczce, więc
+        /// SCOPE_IDENTITY() widzi wstawiony wiersz. Wynik jest typu numeric - DataAccess sam
+        /// konwertuje go na int/long.
+        /// </summary>
+        public override string GetLastIDSQL(string a_strTable, string a_strIDField)
+        {
+            return "SELECT " + GetLastId();
+        }
+
+        /// <summary>
+        /// Maps a .NET value to a T-SQL literal. Empty values become NULL, and any unlisted type
+        /// throws NotSupportedException.
+        /// </summary>
+        public override string FormatValue(object a_oValue)
+        {
+            if (IsEmptyValue(a_oValue))
+            {
+                return "NULL";
+            }
+            else if (a_oValue is string || a_oValue is char)
+            {
+                // N'...' - literał unicode; apostrofy podwojone, np. O'Brien -> N'O''Brien'
+                return string.Format("N'{0}'", a_oValue.ToString().Replace("'", "''"));
+            }
+            else if (a_oValue is DBProc)
+            {
+                return string.Format("{0}", ((DBProc)a_oValue).ProcName.Replace("'", "''"));
+            }
+            else if (a_oValue is DateTime)
+            {
+                // 'yyyyMMdd HH:mm:ss.fff' nie zależy od SET DATEFORMAT ani języka sesji
+                return "'" + ((DateTime)a_oValue).ToString("yyyyMMdd HH:mm:ss.fff", CultureInfo.InvariantCulture) + "'";
+            }
+            else if (a_oValue is DateTimeOffset)
+            {
+                return "'" + ((DateTimeOffset)a_oValue).ToString("yyyy-MM-dd HH:mm:ss.fffffff zzz", CultureInfo.InvariantCulture) + "'";
+            }
+            else if (a_oValue is decimal)
+            {
+                return ((decimal)a_oValue).ToString(CultureInfo.InvariantCulture);
+            }
+            else if (a_oValue is double)
+            {
+                return ((double)a_oValue).ToString("R", CultureInfo.InvariantCulture);
+            }
+            else if (a_oValue is float)
+            {
+                return ((float)a_oValue).ToString("R", CultureInfo.InvariantCulture);
+            }
+            else if (a_oValue is Guid)
+            {
+                return string.Format("'{0}'", a_oValue);
+            }
+            else if (a_oValue is byte || a_oValue is sbyte || a_oValue is short || a_oValue is ushort
+                || a_oValue is int || a_oValue is uint || a_oValue is long || a_oValue is ulong)
+            {
+                return Convert.ToString(a_oValue, CultureInfo.InvariantCulture);
+            }
+            else if (a_oValue is byte[])
+            {
+                // Bajty jako literał binarny, np. {10, 255} -> 0x0aff
+                byte[] barray = (byte[])a_oValue;
+                StringBuilder sbRet = new StringBuilder("0x");
+                for (int i = 0; i < barray.Length; i++)
+                    sbRet.Append(barray[i].ToString("x2"));
+                return sbRet.ToString();
+            }
+            else if (a_oValue is bool)
+            {
+                return (bool)a_oValue ? "1" : "0";
+            }
+            else if (a_oValue is SqlFormatter)
+            {
+                return "(" + ((SqlFormatter)a_oValue).ReturnSelectQuery() + ")";
+            }
+            else if (a_oValue is VDBField)
+            {
+                return Delimit(((VDBField)a_oValue).Name);
+            }
+            throw new NotSupportedException(string.Format(Resources.BrakObslugiTypu0NapiszJeg, a_oValue.GetType().FullName));
+        }
+
+        public override bool IsReservedWord(string aWord)
+        {
+            return aWord != null && Sm_hsReservedWords.Contains(aWord.Trim());
+        }
+
+        /// <summary>
+        /// Jak w bazowej, ale wyrażeń i nazw już ujętych nie ujmujemy ponownie (lista pól SELECT
+        /// przechodzi przez DelimitIfNeeded w całości, np. "[T].POLE TPOLE").
+        /// </summary>
+        public override bool NeedsDelimiters(string a_name)
+        {
+            if (!string.IsNullOrWhiteSpace(a_name) && a_name.IndexOfAny(Sm_expressionChars) >= 0)
+                return false;
+            return base.NeedsDelimiters(a_name);
+        }
+
+        /// <summary>
+        /// [nazwa]; "]" w nazwie jest podwajany.
+        /// </summary>
+        public override string Delimit(string a_name)
+        {
+            return "[" + a_name.Replace("]", "]]") + "]";
+        }
+
+        #endregion
+    }
+}
