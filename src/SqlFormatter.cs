@@ -446,8 +446,8 @@ namespace Vision.DataAccess
           m_arlColumsOrder.Add(strField);
         // A DbType is recorded only the first time for a name and is then used when the command
         // parameters are created.
-        if (a_dbType != null && !m_dbTypes.ContainsKey(strField))
-          m_dbTypes[strField] = a_dbType.Value;
+        if (a_dbType != null && !m_dbTypes.ContainsKey(GetParameter(strField)))
+          m_dbTypes[GetParameter(strField)] = a_dbType.Value;
       }
       else
       {
@@ -576,9 +576,8 @@ namespace Vision.DataAccess
           this.AddParameter(strSuggestedParameterName, a_ParameterValue);
           if (a_dbType != null)
           {
-            // Spaces become underscores here, matching the replacement GetParameter makes in the
-            // parameter name.
-            string tmp = strSuggestedParameterName.Replace(' ', '_');
+            // Stored under the parameter name with its separator, the key InsertParameters reads.
+            string tmp = strParam;
             if (!m_dbTypes.ContainsKey(tmp))
               m_dbTypes[tmp] = a_dbType.Value;
           }
