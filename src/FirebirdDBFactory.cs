@@ -37,7 +37,7 @@ namespace Vision.DataAccess
         /// </summary>
         public override DBSequencer GetSequencerInstance()
         {
-            throw new NotSupportedException();
+            throw new NotImplementedException();
         }
 
         /// <summary>
