@@ -363,7 +363,7 @@ namespace Vision.DataAccess
 				string strCondition = this.GetCondition(this.m_arlConditions[i], a_sqlFormatter);
 				if (strCondition.Length != 0)
 				{
-					if (i > 0)
+					if (sbRel.Length > 0)
 					{
 						sbRel.Append(" ");
 						sbRel.Append(this.FormatRelType(this.m_OpType));
