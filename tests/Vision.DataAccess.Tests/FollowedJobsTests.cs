@@ -1,0 +1,86 @@
+using System;
+using System.Collections;
+using System.Data.SqlClient;
+using System.IO;
+using Vision.DataAccess.ObjectLock;
+using Xunit;
+using DataSourceTypes = Vision.DataAccess.ClientParams.DataSourceTypes;
+
+namespace Vision.DataAccess.Tests
+{
+    /// <summary>
+    /// Jobs 10-12 and 25, whose servers or assemblies are not here: what runs before the server,
+    /// and the provider's or loader's own error where it is reached (SQL Server on a closed port).
+    /// </summary>
+    public class FollowedJobsTests
+    {
+        private static ClientParams NewSqlServerParams()
+        {
+            return SqlFormatterTests.NewClientParams(DataSourceTypes.SqlServer);
+        }
+
+        [Fact]
+        public void BulkInsertOpensTheClientConnectionFirst()
+        {
+            Assert.Throws<SqlException>(() => new BulkInsert(NewSqlServerParams()));
+        }
+
+        [Fact]
+        public void MemObjectLockLocksRefusesOthersAndUnlocks()
+        {
+            MemObjectLock oLock = new MemObjectLock(new Hashtable(), new ArrayList());
+            Guid gClass = Guid.NewGuid();
+            Guid gAnnSession = Guid.NewGuid();
+            LockObj loAnn = new LockObj(7, Guid.Empty, gClass, "ann", gAnnSession);
+            LockObj loBob = new LockObj(7, Guid.Empty, gClass, "bob", Guid.NewGuid());
+
+            // TryLock answers false when it took the lock, true when someone else holds it.
+            Assert.False(oLock.TryLock(loAnn, "test", "edit"));
+            Assert.True(oLock.IsLockFor(loAnn));
+            Assert.False(oLock.IsLockForOrFree(loBob));
+            Assert.True(oLock.TryLock(loBob, "test", "edit"));
+            Assert.Equal("ann", loBob.UserId);
+            Assert.Equal(gAnnSession, loBob.SessionGuid);
+            Assert.Single(oLock.GetClassLocks(gClass).Rows);
+
+            oLock.RemoveLock(loAnn, "test", "saved");
+            string strMessage;
+            Assert.False(oLock.IsLockFor(loAnn, out strMessage));
+            Assert.Contains("saved", strMessage);
+            Assert.False(oLock.TryLock(new LockObj(7, Guid.Empty, gClass, "bob", Guid.NewGuid())));
+            Assert.Equal(2, oLock.GetLockHistory(gClass, "ann").Rows.Count);
+        }
+
+        [Fact]
+        public void DBObjectLockAsksItsProcedureOnTheClientConnection()
+        {
+            DBObjectLock oLock = new DBObjectLock(NewSqlServerParams());
+            Assert.Throws<SqlException>(() => oLock.TryLock(new LockObj(7, Guid.Empty, Guid.NewGuid(), "ann", Guid.NewGuid())));
+        }
+
+        [Fact]
+        public void AsmDeployerNeedsTheAssemblyFileThenTheServer()
+        {
+            using (SqlConnection conn = new SqlConnection(SqlFormatterTests.Cm_strSqlServer))
+            {
+                const string strMissing = "/nonexistent/Clr.dll";
+                Assert.Contains(strMissing, Assert.Throws<Exception>(() => new AsmDeployer(strMissing, conn)).Message);
+
+                AsmDeployer deployer = new AsmDeployer(typeof(FollowedJobsTests).Assembly.Location, conn);
+                Assert.Throws<SqlException>(() => deployer.Deploy("dbo", PERMISSION.SAFE));
+            }
+        }
+
+        [Theory]
+        [InlineData(DataSourceTypes.IbmDb2v8, "IbmDb2")]
+        [InlineData(DataSourceTypes.Postgres_npgsql, "NpgsqlFormatter")]
+        [InlineData(DataSourceTypes.MySql, "mysqlformatter")]
+        [InlineData(DataSourceTypes.MongoDB, "VTS2.Profiles.MongoDB")]
+        public void CreateDBFactoryLoadsOtherFactoriesByAssemblyName(DataSourceTypes a_eType, string a_strAssembly)
+        {
+            FileNotFoundException ex = Assert.Throws<FileNotFoundException>(
+                () => DBObjects.CreateDBFactory(new ClientParams(a_eType, "Server=127.0.0.1;Database=vda")));
+            Assert.Equal(a_strAssembly, ex.FileName);
+        }
+    }
+}
