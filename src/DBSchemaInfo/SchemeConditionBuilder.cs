@@ -39,7 +39,7 @@ namespace Vision.DataAccess.DBSchemaInfo
 			string l_strCondition1 = CreatePrefix(a_odbstFirstTable, a_strFirstTableAlias, l_bAliasFirst, false);
 			// CreatePrefix returns a non-empty alias before looking at the server flag, so an
 			// alias always takes precedence over a server-qualified name.
-			string l_strCondition2 = CreatePrefix(a_odbstSecondTable, a_strSecondTableAlias, l_bDifferentServer && l_bAliasSecond, false);
+			string l_strCondition2 = CreatePrefix(a_odbstSecondTable, a_strSecondTableAlias, l_bDifferentServer || l_bAliasSecond, false);
 			SchemeSimpleObjectCollection<SchemeColumn> l_odbscPrimaryKeys = GetColumnsKeyOrRest(a_odbstFirstTable.Columns, true);
 			return GenerateBody(l_odbscPrimaryKeys, l_strCondition1, l_strCondition2, a_eConditionType.ToString(), ConvertSqlOperationType(a_eOperationtype), false);
 		}
@@ -52,7 +52,7 @@ namespace Vision.DataAccess.DBSchemaInfo
 			bool l_bAliasFirst = a_strFirstTableAlias != null && a_strFirstTableAlias.Length > 0;
 			bool l_bAliasSecond = a_strSecondTableAlias != null && a_strSecondTableAlias.Length > 0;
 			string l_strCondition1 = CreatePrefix(a_odbstFirstTable, a_strFirstTableAlias, l_bAliasFirst, false);
-			// Unlike the key condition, the second prefix asks for the server part when the
+			// As in the key condition, the second prefix asks for the server part when the
 			// servers differ, even if no alias is given.
 			string l_strCondition2 = CreatePrefix(a_odbstSecondTable, a_strSecondTableAlias, !IsTheSameServer(a_odbstFirstTable, a_odbstSecondTable) || l_bAliasSecond, false);
 
