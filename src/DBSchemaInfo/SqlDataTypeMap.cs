@@ -385,10 +385,8 @@ namespace Vision.DataAccess.DBSchemaInfo
 				// The trace line reports that the source type gave no map before the provider
 				// fallback is tried.
 				Trace.WriteLine(Resources.Informacje_o_typach_danych_nie0 + provider,"DBSchema");
-				// The provider text is passed as-is to the string overload, which parses it as a
-				// DataSourceTypes name, not as an OLE DB tag. Any value that does not parse yields
-				// null.
-				return GetProviderMapType(provider);
+				// The provider is an OLE DB tag such as SQLOLEDB; an unknown tag yields null.
+				return GetProviderMapTypeOleDB(provider);
 			}
 			return null;
 		}
