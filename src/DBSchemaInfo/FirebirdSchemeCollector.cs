@@ -102,8 +102,11 @@ from
             {
                 return new SchemeObjectCollection<SchemeTable>();
             }
-            var l_dtTables = m_dbConnection.GetSchema("Tables", GetTableRestriction(a_tableName));
-            return CreateTableSchemes(l_dtTables);
+            // A relation needs its PK table, so all tables are read and the one asked for is kept.
+            var l_dtTables = m_dbConnection.GetSchema("Tables", new[] { DataBaseName });
+            var l_soc = new SchemeObjectCollection<SchemeTable>();
+            l_soc.AddRange(CreateTableSchemes(l_dtTables).Where(t => t.Name == a_tableName));
+            return l_soc;
         }
 
         protected override SchemeObjectCollection<SchemeTable> GetSchemeTableCollection()
@@ -407,12 +410,13 @@ from
 
         protected string[] GetViewRestriction(string a_strViewName)
         {
-            return new[] { m_userId, a_strViewName };
+            // Firebird filters by name in the third place (catalog, schema, name).
+            return new[] { m_userId, null, a_strViewName };
         }
 
         protected string[] GetProcedureRestriction(string a_strProcedureName)
         {
-            return new[] { m_userId, a_strProcedureName };
+            return new[] { m_userId, null, a_strProcedureName };
         }
 
         protected void GetViewColumns(SchemeView a_schemeView)
