@@ -105,12 +105,14 @@ namespace Vision.DataAccess.Tests
         [Fact]
         public void SchemeInfoSourceReadsTablesColumnsKeysAndTheRelation()
         {
-            ISchemeInfo info = DBObjects.GetDbFactory(m_db.NewClientParams()).SchemeInfoSource;
-            string[] names = info.GetTables().Cast<SchemeTable>().Select(t => t.Name).ToArray();
+            DBClassFactory factory = DBObjects.GetDbFactory(m_db.NewClientParams());
+            string[] names = factory.SchemeInfoSource.GetTables().Cast<SchemeTable>().Select(t => t.Name).ToArray();
             Assert.Contains("CUSTOMER", names);
             Assert.Contains("ORDERS", names);
+            Assert.Equal("ORDER_AMOUNT", factory.SchemeInfoSource.GetView("ORDER_AMOUNT").Name);
 
-            SchemeTable orders = info.GetTable("ORDERS");
+            // A fresh source, so the table is read on its own rather than from the listing above.
+            SchemeTable orders = factory.SchemeInfoSource.GetTable("ORDERS");
             Assert.Equal(new[] { "OR_ID", "OR_CUSTOMER_ID", "OR_AMOUNT" }, orders.Columns.Cast<SchemeColumn>().Select(c => c.Name).ToArray());
             Assert.True(orders.Columns["OR_ID"].PrimaryKey);
             SchemeRelation rel = orders.Relations.Cast<SchemeRelation>().Single();

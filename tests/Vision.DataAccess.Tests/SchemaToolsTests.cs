@@ -68,7 +68,7 @@ namespace Vision.DataAccess.Tests
                 Assert.Equal(table.Columns.Select(Describe), back.Columns.Select(Describe));
                 Assert.All(back.Columns, c => Assert.Same(back, c.Table));
             }
-            Assert.Equal(new[] { "CUSTOMER_CITY" }, loaded.Views.Select(v => v.Name));
+            Assert.Equal(new[] { "CUSTOMER_CITY", "ORDER_AMOUNT" }, loaded.Views.Select(v => v.Name));
 
             SchemeTable customer = loaded.Tables["CUSTOMER"], orders = loaded.Tables["ORDERS"];
             Assert.Equal("CU_ID", customer.Columns.Single(c => c.PrimaryKey).Name);
