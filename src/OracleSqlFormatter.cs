@@ -47,7 +47,7 @@ namespace Vision.DataAccess
         /// </summary>
         public override string ReturnSelectQuery()
         {
-            StringBuilder sb = new StringBuilder(ReturnSelQuery());
+            StringBuilder sb = new StringBuilder(BuildSelectQuery());
 
             if (!UsingParameters2)
                 ChangeParameters(sb);
@@ -63,86 +63,8 @@ namespace Vision.DataAccess
             if (a_idcCommSelect == null)
                 throw new ArgumentNullException();
 
-            a_idcCommSelect.CommandText = ReturnSelQuery();
+            a_idcCommSelect.CommandText = BuildSelectQuery();
             InsertParameters(a_idcCommSelect);
-        }
-
-        /// <summary>
-        /// SELECT, FROM, JOINy, WHERE, GROUP BY i ORDER BY w tej kolejności. Bez pól zwraca pusty napis.
-        /// </summary>
-        private string ReturnSelQuery()
-        {
-            StringBuilder sbQuery = new StringBuilder();
-            StringBuilder sbFields = new StringBuilder(GetFieldList());
-            StringBuilder sbRelation = new StringBuilder(m_SqlRelType.GetRelation(this));
-
-            if (sbFields.Length <= 0)
-                return string.Empty;
-
-            // Spacja na końcu - JOIN albo WHERE dopisujemy bezpośrednio za nią
-            sbQuery.AppendFormat("SELECT {0} FROM {1} ", sbFields, GetTableList());
-
-            AppendJoins(sbQuery);
-
-            if (sbRelation.Length > 0)
-                sbQuery.AppendFormat("WHERE {0}", sbRelation);
-
-            if (m_sbGroupBy.Length > 0)
-                sbQuery.AppendFormat(" GROUP BY {0}", m_sbGroupBy);
-
-            if (m_bIncludeOrderBy && m_sbOrderBy.Length > 0)
-                sbQuery.AppendFormat(" ORDER BY {0}", m_sbOrderBy);
-
-            return sbQuery.ToString();
-        }
-
-        /// <summary>
-        /// Join bez aliasu używa nazwy tabeli; join z aliasem może mieć podzapytanie jako źródło
-        /// i kwalifikuje pole slave aliasem (Oracle: alias tabeli bez AS). Każdy join kończy się spacją.
-        /// </summary>
-        private void AppendJoins(StringBuilder sbQuery)
-        {
-            foreach (Join oJoin in m_arlJoins)
-            {
-                string strJoinType = JoinTypeToString(oJoin);
-
-                if (oJoin.m_strTableAlias == null)
-                {
-                    if (oJoin.m_SqlRelType == null)
-                        sbQuery.AppendFormat("{0} {1} ON {2} = {3} ", strJoinType, FormatField(oJoin.m_strTable), oJoin.m_strMasterField, oJoin.m_strSlaveField);
-                    else
-                        sbQuery.AppendFormat("{0} {1} ON ({2}) ", strJoinType, FormatField(oJoin.m_strTable), oJoin.m_SqlRelType.GetRelation(this));
-                }
-                else
-                {
-                    string strTableName;
-
-                    if (oJoin.m_SubQuery != null)
-                        strTableName = string.Format("({0})", oJoin.m_SubQuery.ReturnSelectQuery());
-                    else
-                        strTableName = FormatField(oJoin.m_strTable);
-
-                    if (oJoin.m_SqlRelType == null)
-                        sbQuery.AppendFormat("{0} {1} {2} ON {3} = {2}.{4} ", strJoinType, strTableName, FormatField(oJoin.m_strTableAlias), oJoin.m_strMasterField, oJoin.m_strSlaveField);
-                    else
-                        sbQuery.AppendFormat("{0} {1} {2} ON ({3}) ", strJoinType, strTableName, FormatField(oJoin.m_strTableAlias), oJoin.m_SqlRelType.GetRelation(this));
-                }
-            }
-        }
-
-        private static string JoinTypeToString(Join a_join)
-        {
-            switch (a_join.m_eJoinType)
-            {
-                case JoinType.InnerJoin:
-                    return "INNER JOIN";
-                case JoinType.LeftJoin:
-                    return "LEFT JOIN";
-                case JoinType.RightJoin:
-                    return "RIGHT JOIN";
-                default:
-                    return "";
-            }
         }
 
         /// <summary>
