@@ -63,6 +63,7 @@ namespace Vision.DataAccess.DBSchemaInfo
 select
     ix.rdb$index_name as index_name,
     ix.rdb$relation_name as table_name,
+    ix.rdb$unique_flag as unique_flag,
     sg.rdb$field_name as field_name,
     rc.rdb$constraint_type as constraint_type,
 	 rc.RDB$CONSTRAINT_NAME as constraint_name,
@@ -335,7 +336,7 @@ from
                                 {
                                     Name = l_indexName,
                                     Type = -1,
-                                    IsUnique = l_constraintType == "UNIQUE",
+                                    IsUnique = Convert.ToString(l_dr["unique_flag"]) == "1",
                                     Comment = "fields: " + l_fieldName
                                 };
                                 l_keys.Indices.Add(l_index);
@@ -421,8 +422,7 @@ from
 
         protected void GetViewColumns(SchemeView a_schemeView)
         {
-            // Passing null keys makes the TryGetValue call in GetTableColumns throw, so views
-            // reach that call with no key dictionary.
+            // Views have no keys, so no key dictionary is passed.
             GetTableColumns(a_schemeView, null);
         }
 
@@ -465,7 +465,7 @@ from
                 l_cmd.CommandText = @"
 SELECT 
    R.RDB$FIELD_NAME, F.RDB$FIELD_LENGTH, F.RDB$FIELD_TYPE, F.RDB$FIELD_SUB_TYPE, R.RDB$NULL_FLAG, R.RDB$FIELD_POSITION, F.RDB$FIELD_PRECISION, 
-   F.RDB$FIELD_SCALE, F.RDB$CHARACTER_LENGTH, R.RDB$DEFAULT_SOURCE AS DEFAULT_SOURCE1, F.RDB$DEFAULT_SOURCE AS DEFAULT_SOURCE2, F.RDB$DESCRIPTION
+   F.RDB$FIELD_SCALE, F.RDB$CHARACTER_LENGTH, R.RDB$DEFAULT_SOURCE AS DEFAULT_SOURCE1, F.RDB$DEFAULT_SOURCE AS DEFAULT_SOURCE2, R.RDB$DESCRIPTION
 FROM RDB$RELATION_FIELDS R
 JOIN RDB$FIELDS F 
    ON F.RDB$FIELD_NAME = R.RDB$FIELD_SOURCE
@@ -476,9 +476,8 @@ WHERE
 AND 
    COALESCE(RL.RDB$SYSTEM_FLAG, 0) = 0
 AND 
-   RL.RDB$VIEW_BLR IS NULL
-AND 
-   R.RDB$RELATION_NAME = @relationName";
+   R.RDB$RELATION_NAME = @relationName
+ORDER BY R.RDB$FIELD_POSITION";
                 var l_relationName = l_cmd.CreateParameter();
                 l_relationName.ParameterName = "@relationName";
                 l_relationName.Value = (object)a_schemeTable.Name ?? DBNull.Value;
@@ -534,7 +533,7 @@ AND
                         }
 
                         TableData l_keys;
-                        if (a_allKeys.TryGetValue(a_schemeTable.Name, out l_keys))
+                        if (a_allKeys != null && a_allKeys.TryGetValue(a_schemeTable.Name, out l_keys))
                         {
                             l_schemeColumn.PrimaryKey = l_keys.PrimaryKeys.Contains(l_schemeColumn.Name);
                             l_schemeColumn.ForeignKey = l_keys.ForeignKeys.Contains(l_schemeColumn.Name);
@@ -550,8 +549,8 @@ AND
 
         protected bool FillSchemeTable(DataRow a_dr, SchemeTable a_schemeTable)
         {
-            // System tables are skipped; the caller adds only rows returning true.
-            if (Convert.ToString(a_dr["TABLE_TYPE"]) == "SYSTEM_TABLE")
+            // Only tables are taken (not system tables or views); the caller adds only rows returning true.
+            if (Convert.ToString(a_dr["TABLE_TYPE"]) != "TABLE")
             {
                 return false;
             }

@@ -119,5 +119,22 @@ namespace Vision.DataAccess.Tests
             Assert.Equal("CUSTOMER", rel.PKTableName);
             Assert.Equal(new[] { "OR_CUSTOMER_ID" }, rel.FKColumnNames.ToArray());
         }
+
+        [Fact]
+        public void SchemeInfoSourceTellsViewsFromTablesAndReadsColumnsInPositionWithCommentsAndUniqueIndexes()
+        {
+            ISchemeInfo source = DBObjects.GetDbFactory(m_db.NewClientParams()).SchemeInfoSource;
+            string[] tables = source.GetTables().Cast<SchemeTable>().Select(t => t.Name).ToArray();
+            Assert.DoesNotContain("CUSTOMER_CITY", tables);
+            Assert.DoesNotContain("ORDER_AMOUNT", tables);
+            Assert.Equal(new[] { "CU_NAME", "CU_CITY" }, source.GetViews().Cast<SchemeView>().Single(v => v.Name == "CUSTOMER_CITY").Columns.Cast<SchemeColumn>().Select(c => c.Name));
+            Assert.Equal(new[] { "OR_ID", "OR_AMOUNT" }, source.GetView("ORDER_AMOUNT").Columns.Cast<SchemeColumn>().Select(c => c.Name));
+
+            SchemeTable product = source.GetTable("PRODUCT");
+            Assert.Equal(new[] { "PR_ID", "PR_NAME", "PR_CODE" }, product.Columns.Cast<SchemeColumn>().Select(c => c.Name));
+            Assert.Equal("Nazwa", product.Columns["PR_NAME"].Comment);
+            Assert.True(product.Indexes["UX_PRODUCT_CODE"].IsUnique);
+            Assert.False(source.GetTable("CUSTOMER").Indexes["IX_CUSTOMER_CITY"].IsUnique);
+        }
     }
 }

@@ -133,6 +133,29 @@ namespace Vision.DataAccess.Tests
             Assert.EndsWith("CUSTOMER_HIST występuje tylko w tej bazie.", report[3]);
         }
 
+        [Fact]
+        public void AViewAddedToTheDatabaseIsReportedAsAViewAndNotAsATable()
+        {
+            SchemeSerializeObject source = ReadSnapshot(), compared;
+            ClientParams cp = m_db.NewClientParams();
+            DataAccessCommon dac = new DataAccessCommon(cp);
+            dac.ExecuteCommand("CREATE VIEW NOTE_TEXT AS SELECT NO_TEXT FROM NOTE");
+            try
+            {
+                compared = ReadSnapshot();
+            }
+            finally
+            {
+                dac.ExecuteCommand("DROP VIEW NOTE_TEXT");
+                DBObjects.ShutConnection(cp, null);
+            }
+
+            SchemeSerializeDiffs diffs = new SchemeSerializeDiffs(source, compared, false);
+            Assert.Equal(DifferenceType.ADDED, diffs.Views["NOTE_TEXT"].ItemChangeType);
+            Assert.All(diffs.Tables, t => Assert.Equal(DifferenceType.NONE, t.ItemChangeType));
+            Assert.Equal("Bazy są identyczne.", new SchemeComparer().CompareTables(source.Tables, compared.Tables));
+        }
+
         [Theory]
         [InlineData(false, "REMOVED ADDED")]
         [InlineData(true, "CHANGED")]
