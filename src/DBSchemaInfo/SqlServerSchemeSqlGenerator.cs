@@ -29,9 +29,9 @@ namespace Vision.DataAccess.DBSchemaInfo
 		protected override string GenerateDropTable(SchemeTable a_table)
 		{
 			// The object_id lookup uses the bare table name and does not check the schema, while
-			// the drop itself is schema-qualified.
-			return string.Format("if exists (select * from dbo.sysobjects where id = object_id(N'{1}') and OBJECTPROPERTY(id, N'IsUserTable') = 1) drop table {0}.{1}",
-				ShortenAndWrapName(a_table.Schema), ShortenAndWrapName(a_table.Name));
+			// the drop names the table as WrapTableName does (with its schema only when it has one).
+			return string.Format("if exists (select * from dbo.sysobjects where id = object_id(N'{1}') and OBJECTPROPERTY(id, N'IsUserTable') = 1) drop table {0}",
+				WrapTableName(a_table), ShortenAndWrapName(a_table.Name));
 		}
 
 		/// <summary>
