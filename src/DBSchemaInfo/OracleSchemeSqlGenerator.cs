@@ -80,7 +80,7 @@ namespace Vision.DataAccess.DBSchemaInfo
             StringBuilder builder = new StringBuilder(string.Format("ALTER TABLE {0} ADD CONSTRAINT {1} PRIMARY KEY (", WrapTableName(a_table), GetPrimaryKeyName(a_table)));
             // The delegate returns null for columns outside the key, and those are left out of the
             // list.
-            builder.Append(ShortenAndWrapNames(a_table.Columns, delegate (SchemeColumn c) { if (!c.PrimaryKey) return null; return c.Name; })).AppendLine(")");
+            builder.Append(ShortenAndWrapNames(a_table.Columns, delegate (SchemeColumn c) { if (!c.PrimaryKey) return null; return c.Name; })).AppendLine(");");
             return builder.ToString();
         }
 
