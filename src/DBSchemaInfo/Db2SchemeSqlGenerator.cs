@@ -67,16 +67,37 @@ namespace Vision.DataAccess.DBSchemaInfo
 		/// <returns></returns>
 		protected override string GenerateColumnSql(SchemeColumn a_column)
 		{
-			// Unlike SQL Server, every primary-key column is marked inline, including composite
-			// keys. The count num is not used.
+			// As in SQL Server, inline PRIMARY KEY is used only for a single-column key. Composite
+			// keys are added by GenerateTablePK instead.
 			int num = CountPKs(a_column.Table.Columns);
 
 			return ShortenAndWrapName(a_column.Name) + " "
 				+ FormatColumnType(a_column)
-				+ ((a_column.PrimaryKey && this.GeneratePrimaryKeys) ? " PRIMARY KEY" : string.Empty)
+				+ ((a_column.PrimaryKey && num < 2 && InlinePrimaryKeys && this.GeneratePrimaryKeys) ? " PRIMARY KEY" : string.Empty)
 				+ (a_column.Nullable ? "" : " NOT NULL")
 				+ (a_column.HasDefault ? " DEFAULT " + a_column.Default : string.Empty)
 				+ (a_column.IsIdentity ? " GENERATED ALWAYS AS IDENTITY (START WITH 1, INCREMENT BY 1)" : string.Empty);
+		}
+
+		/// <summary>
+		/// Generuje definicję klucza głównego tabeli
+		/// </summary>
+		/// <param name="a_table"></param>
+		/// <returns></returns>
+		protected override string GenerateTablePK(SchemeTable a_table)
+		{
+			int num = CountPKs(a_table.Columns);
+			// Returns an empty result when the table has no key, or when a single-column key was
+			// already written inline.
+			if (num < 1 || (num < 2 && this.InlinePrimaryKeys))
+			{
+				return string.Empty;
+			}
+			StringBuilder stringBuilder = new StringBuilder()
+				.AppendFormat("ALTER TABLE {0} ADD CONSTRAINT {1} PRIMARY KEY (", WrapTableName(a_table), GetPrimaryKeyName(a_table));
+			stringBuilder.Append(ShortenAndWrapNames(a_table.Columns, c => !c.PrimaryKey ? null : c.Name));
+			stringBuilder.AppendLine(")");
+			return stringBuilder.ToString();
 		}
 
 		protected override string WrapName(string a_strName)
