@@ -47,6 +47,24 @@ namespace Vision.DataAccess.DBSchemaInfo
         }
 
         /// <summary>
+        /// Generuje informacje o PK dla tabeli 
+        /// </summary>
+        /// <param name="a_table">Tabela</param>
+        /// <returns>skrypt tworzący PK</returns>
+        protected override string GenerateTablePK(SchemeTable a_table)
+        {
+            // A single-column key is already written inline by GenerateColumnSql, so only a
+            // composite key gets its own statement, without a trailing semicolon like the FK.
+            if (CountPKs(a_table.Columns) < 2)
+                return string.Empty;
+            StringBuilder sResult = new StringBuilder(string.Format("ALTER TABLE {0} ADD CONSTRAINT {1} PRIMARY KEY ("
+                , WrapTableName(a_table)
+                , GetPrimaryKeyName(a_table)));
+            sResult.Append(ShortenAndWrapNames(a_table.Columns, delegate(SchemeColumn c) { if (!c.PrimaryKey) return null; return c.Name; })).AppendLine(")");
+            return sResult.ToString();
+        }
+
+        /// <summary>
         /// generuje skrypt tworzacy Fk
         /// </summary>
         /// <param name="a_relation">Relacja obrazujaca Fk</param>
