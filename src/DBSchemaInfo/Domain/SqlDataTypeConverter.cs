@@ -880,13 +880,21 @@ namespace Vision.DataAccess.DBSchemaInfo.Domain
         {
             this.m_detailToGeneral.Clear();
             this.m_detailToGeneral.Add("VARCHAR", new GeneralTypeSource(GeneralType.VARCHAR));
-            // Only these Firebird type names are known. Any other Firebird type falls back to the
-            // largest text type of the destination.
-            this.m_detailToGeneral.Add("BLOB", new GeneralTypeSource(GeneralType.BINARY));
+            // The names FirebirdSchemeCollector.GetDataType writes. Any other Firebird type falls
+            // back to the largest text type of the destination.
+            this.m_detailToGeneral.Add("BLOB", new GeneralTypeSource(GeneralType.VARBINARY_MAX));
             this.m_detailToGeneral.Add("SMALLINT", new GeneralTypeSource(GeneralType.NUMERIC, 3, 0));  
             this.m_detailToGeneral.Add("TIMESTAMP", new GeneralTypeSource(GeneralType.DATE));
             this.m_detailToGeneral.Add("DECIMAL", new GeneralTypeSource(GeneralType.NUMERIC));
             this.m_detailToGeneral.Add("INT64", new GeneralTypeSource(GeneralType.NUMERIC, 19, 0));
+            this.m_detailToGeneral.Add("INTEGER", new GeneralTypeSource(GeneralType.NUMERIC, 10, 0) { IsInteger = true });
+            this.m_detailToGeneral.Add("BIGINT", new GeneralTypeSource(GeneralType.NUMERIC, 19, 0) { IsInteger = true });
+            this.m_detailToGeneral.Add("NUMERIC", new GeneralTypeSource(GeneralType.NUMERIC));
+            this.m_detailToGeneral.Add("FLOAT", new GeneralTypeSource(GeneralType.FLOAT, 7, 0));
+            this.m_detailToGeneral.Add("DOUBLE", new GeneralTypeSource(GeneralType.FLOAT, 15, 0));
+            this.m_detailToGeneral.Add("DATE", new GeneralTypeSource(GeneralType.DATE));
+            this.m_detailToGeneral.Add("TIME", new GeneralTypeSource(GeneralType.DATE));
+            this.m_detailToGeneral.Add("CHAR", new GeneralTypeSource(GeneralType.CHAR));
         }
 
         private void CreateGeneralToMsAccess()
