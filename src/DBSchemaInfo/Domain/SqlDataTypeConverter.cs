@@ -734,8 +734,8 @@ namespace Vision.DataAccess.DBSchemaInfo.Domain
 
             this.m_detailToGeneral.Add("REAL", new GeneralTypeSource(GeneralType.FLOAT, 6, 0));
             this.m_detailToGeneral.Add("FLOAT4", new GeneralTypeSource(GeneralType.FLOAT, 6, 0));
-            this.m_detailToGeneral.Add("DOUBLE PRECISION", new GeneralTypeSource(GeneralType.NUMERIC, 15, 0));
-            this.m_detailToGeneral.Add("FLOAT8", new GeneralTypeSource(GeneralType.NUMERIC, 15, 0));
+            this.m_detailToGeneral.Add("DOUBLE PRECISION", new GeneralTypeSource(GeneralType.FLOAT, 15, 0));
+            this.m_detailToGeneral.Add("FLOAT8", new GeneralTypeSource(GeneralType.FLOAT, 15, 0));
 
             this.m_detailToGeneral.Add("MONEY", new GeneralTypeSource(GeneralType.NUMERIC, 8, 2));
             
