@@ -193,7 +193,7 @@ namespace Vision.DataAccess.DBSchemaInfo
 				case "=": return "LIKE";
 				case "!=": return "NOT LIKE";
 				case "<>":  return "NOT LIKE";
-				default: new System.Exception(Resources.NieObslugiwanyTypPorownania); return "";
+				default: throw new System.Exception(Resources.NieObslugiwanyTypPorownania);
 			}
 		}
 
@@ -204,7 +204,7 @@ namespace Vision.DataAccess.DBSchemaInfo
 			{
 				case OP_TYPE.EQUAL: return "=";
 				case OP_TYPE.NOT_EQUAL: return "<>";
-				default: new System.Exception(Resources.NieObslugiwanyTypPorownania); return "";
+				default: throw new System.Exception(Resources.NieObslugiwanyTypPorownania);
 			}
 		}
 
