@@ -180,24 +180,45 @@ namespace Vision.DataAccess.Tests
             int nForeignKey = sql.IndexOf(a_strFkStart);
             Assert.True(nCustomer >= 0 && nCustomer < nOrders && nOrders < nForeignKey, sql);
             Assert.Contains("FOREIGN KEY (OR_CUSTOMER_ID) REFERENCES CUSTOMER (CU_ID)", sql.Substring(nForeignKey));
+            Assert.DoesNotContain("[]", sql); // the tables have no schema, so none is named
         }
 
         [Theory]
-        [InlineData(ClientParams.DataSourceTypes.SqlServer)]
-        [InlineData(ClientParams.DataSourceTypes.Oracle)]
-        public void CompositeKeyGetsItsOwnStatementWithNamesShortenedAsInTheTable(ClientParams.DataSourceTypes a_eTarget)
+        [InlineData(ClientParams.DataSourceTypes.SqlServer, "")]
+        [InlineData(ClientParams.DataSourceTypes.Oracle, ";")]
+        [InlineData(ClientParams.DataSourceTypes.OleDbDb2, "")]
+        [InlineData(ClientParams.DataSourceTypes.Postgres_npgsql, "")]
+        public void CompositeKeyGetsItsOwnStatementWithNamesShortenedAsInTheTable(ClientParams.DataSourceTypes a_eTarget, string a_strEnd)
         {
-            SchemeTable lines = new SchemeTable { Name = "ORDER_LINE_ITEMS", Schema = "" };
+            SchemeTable lines = new SchemeTable { Name = "ORDER_LINE_ITEMS", Schema = "" }, notes = new SchemeTable { Name = "ORDER_LINE_NOTES", Schema = "" };
             lines.AddColumn(new SchemeColumn { Name = "OL_ORDER_ID", DataTypeName = "int", PrimaryKey = true });
             lines.AddColumn(new SchemeColumn { Name = "OL_LINE_NUMBER", DataTypeName = "int", PrimaryKey = true });
-            SchemeSqlGenerator generator = SchemeSqlGenerator.GetInstance(a_eTarget);
+            notes.AddColumn(new SchemeColumn { Name = "ON_ORDER_ID", DataTypeName = "int" });
+            notes.AddColumn(new SchemeColumn { Name = "ON_LINE_NUMBER", DataTypeName = "int" });
+            SchemeRelation relation = new SchemeRelation { PKTable = lines, FKTable = notes };
+            relation.PKColumns.AddRange(lines.Columns);
+            relation.FKColumns.AddRange(notes.Columns);
+            notes.Relations.Add(relation);
+            bool bPostgres = a_eTarget == ClientParams.DataSourceTypes.Postgres_npgsql;
+            SchemeSqlGenerator generator = bPostgres ? new PostgresSqlSchemeSqlGenerator(ClientParams.DialectTypes.PostgreSQL) : SchemeSqlGenerator.GetInstance(a_eTarget);
             generator.GenerateDropTables = false;
             generator.MaxDbObjectLength = 12;
 
-            string sql = Flat(generator.GenerateSchemeSql(new[] { lines }));
+            string script = generator.GenerateSchemeSql(new[] { notes, lines }), sql = Flat(script);
 
             Assert.StartsWith("CREATE TABLE ORDER_LIN_I ( OL_ORDER_ID int NOT NULL, OL_LIN_NUM int NOT NULL )", sql);
-            Assert.Matches(@"ALTER TABLE ORDER_LIN_I ADD CONSTRAINT PK_\w+ PRIMARY KEY ?\(OL_ORDER_ID, OL_LIN_NUM\)", sql);
+            Assert.Matches(@"ALTER TABLE ORDER_LIN_I ADD CONSTRAINT PK_\w+ PRIMARY KEY ?\(OL_ORDER_ID, OL_LIN_NUM\)" + a_strEnd + @" CREATE TABLE ORDER_LIN_N \(", sql);
+            Assert.Contains("FOREIGN KEY (ON_ORDER_ID, ON_LIN_NUM) REFERENCES ORDER_LIN_I (OL_ORDER_ID, OL_LIN_NUM)", sql);
+            if (bPostgres)
+            {
+                ClientParams cp = new ClientParams(System.Environment.GetEnvironmentVariable("VDA_ODBC"));
+                DataAccessCommon dac = new DataAccessCommon(cp);
+                dac.ExecuteCommand("DROP TABLE IF EXISTS ORDER_LIN_N, ORDER_LIN_I");
+                foreach (string statement in Regex.Split(script, @"\n\s*\n").Where(s => s.Trim().Length > 0))
+                    dac.ExecuteCommand(statement);
+                Assert.Equal(2L, Convert.ToInt64(dac.LoadScalar("SELECT COUNT(*) FROM information_schema.table_constraints WHERE table_name LIKE 'order_lin_%' AND constraint_type IN ('PRIMARY KEY', 'FOREIGN KEY')")));
+                DBObjects.ShutConnection(cp, null);
+            }
         }
 
         [Fact]
@@ -271,6 +292,25 @@ namespace Vision.DataAccess.Tests
             Assert.Equal(a_strExpected, string.Format("{0}({1},{2},{3})", result.TypeName, result.Length, result.Precision, result.Scale));
         }
 
+        [Theory]
+        [InlineData(ClientParams.DialectTypes.Firebird, "integer,smallint,bigint,numeric,decimal,float,double,date,time,timestamp,char,varchar,blob",
+            "bigint, smallint, numeric(19, 0), numeric(12, 2), numeric(12, 2), float, float, datetime, datetime, datetime, char(10), varchar(10), varbinary(max)")]
+        [InlineData(ClientParams.DialectTypes.PostgreSQL, "double precision,float8", "float, float")]
+        public void SqlServerScriptOfAnotherDialectsSchemaHoldsSqlServerTypes(ClientParams.DialectTypes a_eSource, string a_strTypes, string a_strExpected)
+        {
+            SchemeTable table = new SchemeTable { Name = "T", Schema = "" };
+            foreach (string type in a_strTypes.Split(','))
+            {
+                bool bDecimal = type == "numeric" || type == "decimal";
+                table.AddColumn(new SchemeColumn { Name = "C_" + table.Columns.Count, DataTypeName = type, CharMaxLength = type.EndsWith("char") ? 10 : 0,
+                    NumericPrecision = bDecimal ? 12 : 0, NumericScale = bDecimal ? 2 : 0, Nullable = true });
+            }
+
+            string sql = new SqlServerSchemeSqlGenerator(a_eSource).GenerateTableSql(table);
+
+            Assert.Equal(a_strExpected, string.Join(", ", Regex.Matches(sql, @"C_\d+ (.*) NULL").Cast<Match>().Select(m => m.Groups[1].Value)));
+        }
+
         [Fact]
         public void ConditionBuilderWritesKeyConditionWhereAndUpdateBetweenTwoTables()
         {
@@ -283,6 +323,7 @@ namespace Vision.DataAccess.Tests
                 Flat(builder.GenerateWhere(orders, copy, null, "a", "b", SQL_RELTYPE.OR, OP_TYPE.NOT_EQUAL)));
             Assert.Equal("a.[OR_CUSTOMER_ID] = b.[OR_CUSTOMER_ID] , a.[OR_AMOUNT] = b.[OR_AMOUNT]",
                 Flat(builder.GenerateUpdate(orders, copy, null, "a", "b")));
+            Assert.Throws<Exception>(() => builder.GenerateWhere(orders, copy, null, "a", "b", SQL_RELTYPE.OR, OP_TYPE.LESS));
         }
 
         [Fact]
