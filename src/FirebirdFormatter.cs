@@ -179,9 +179,8 @@ namespace Vision.DataAccess
             else if (a_oValue is System.DateTime)
             {
                 DateTime dt = (DateTime)a_oValue;
-                // Fields are not zero-padded, so 2024-3-5 7:04:09 is rendered as '2024-3-5 7:4:9'.
-                return string.Format("CONVERT(datetime, '{0}-{1}-{2} {3}:{4}:{5}', 120)"
-              , dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute, dt.Second);
+                // Firebird timestamp literal to its 1/10000 s, e.g. TIMESTAMP '2024-03-05 07:04:09.1230'.
+                return string.Format("TIMESTAMP '{0}'", dt.ToString("yyyy-MM-dd HH:mm:ss.ffff", System.Globalization.CultureInfo.InvariantCulture));
             }
             else if (a_oValue is decimal || a_oValue is System.Double)
             {
@@ -224,7 +223,7 @@ namespace Vision.DataAccess
             }
             else if (a_oValue is VDBField)
             {
-                return string.Format("[{0}]", ((Vision.DataAccess.VDBField)a_oValue).Name);
+                return FormatField(((Vision.DataAccess.VDBField)a_oValue).Name);
             }
             throw new System.NotSupportedException(String.Format(Resources.BrakObslugiTypu0NapiszJeg, a_oValue.GetType().FullName));
         }

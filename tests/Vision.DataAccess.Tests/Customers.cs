@@ -120,6 +120,8 @@ namespace Vision.DataAccess.Tests
             m_oVDBTable = new NoteTable();
         }
 
+        public NoteTable Schema { get { return (NoteTable)m_oVDBTable; } }
+
         public override void InitInsertUpdate(SqlFormatter a_sqlFormatter, Entity a_Entity)
         {
             base.InitInsertUpdate(a_sqlFormatter, a_Entity);

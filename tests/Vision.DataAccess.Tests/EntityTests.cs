@@ -110,6 +110,12 @@ namespace Vision.DataAccess.Tests
                 Assert.Equal(7L, modified.CreatorID);
                 Assert.Equal(9L, modified.ModifierID);
                 Assert.NotEqual(DateTime.MinValue, modified.Modified);
+
+                // GetCount writes values into its text: a date, and a field compared with a field.
+                SchemaModel count = da.GetSchemaModelDefault();
+                count.Restrict(da.Schema.Created, loaded.Created);
+                count.Restrict(da.Schema.CreatorID, SchemaModel.OPERATOR.NOT_EQUAL, da.Schema.ModifierID);
+                Assert.Equal(1, da.GetCount(count));
             }
         }
 
