@@ -3,14 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Text;
-using System.Text.RegularExpressions;
 using Vision.DataAccess.Properties;
 
 namespace Vision.DataAccess
 {
     /// <summary>
     /// Formatter dla MS SQL Server (T-SQL): parametry "@", nazwy ujmowane w [ ], napisy jako N'...'.
-    /// SqlServer2000Formatter (a za nim 2005/2008) dziedziczy po nim i nadpisuje stronicowanie.
+    /// SqlServer2000Formatter (a za nim 2005/2008) dziedziczy po nim; jego stronicowanie służy też temu.
     /// </summary>
     public class SqlServerFormatter : SqlFormatter
     {
@@ -88,70 +87,16 @@ namespace Vision.DataAccess
 
         public override string ReturnSelectPagedQuery(string a_strCmd, int a_nBegin, int a_nEnd, string a_strFieldID, AdditionalParameters additionalParameters)
         {
-            return ReturnSelectPagedQuery(a_strCmd, a_nBegin, a_nEnd, a_strFieldID, string.Empty, string.Empty, additionalParameters);
+            return new SqlServer2000Formatter(m_ParentDBFactory).ReturnSelectPagedQuery(a_strCmd, a_nBegin, a_nEnd, a_strFieldID, additionalParameters);
         }
 
         /// <summary>
-        /// Ogólny SQL Server (bez określonej wersji) stronicuje tylko przez TOP, czyli tylko pierwszą
-        /// stronę (a_nBegin = 0, wiersze 1..a_nEnd). Dalsze strony wymagają ROW_NUMBER albo złączenia
-        /// z SqlServer2000Formatter/SqlServer2005Formatter (typy SqlServer2000/2005/2008).
+        /// Ogólny SQL Server ma dialekt MsSql2000, więc stronicuje jak SqlServer2000Formatter: pierwszą
+        /// stronę przez TOP, dalsze przez złączenie dwóch TOP.
         /// </summary>
         public override string ReturnSelectPagedQuery(string a_strCmd, int a_nBegin, int a_nEnd, string a_strFieldID, string a_strSortBy, string a_strSortByField, AdditionalParameters additionalParameters)
         {
-            if (a_strCmd == null)
-                throw new ArgumentNullException("a_strCmd");
-            if (a_nBegin > 0)
-                throw new NotSupportedException("SqlServerFormatter: stronicowanie od rekordu > 0 wymaga typu bazy SqlServer2000, SqlServer2005 lub SqlServer2008.");
-
-            string strCmd;
-            // Część WITH (CTE) musi stać przed SELECT TOP
-            if (!GetWithCommand(a_strCmd, out strCmd, out string strWithCommand))
-                strCmd = a_strCmd.TrimStart();
-
-            if (!strCmd.StartsWith("SELECT", StringComparison.OrdinalIgnoreCase))
-                throw new ArgumentException("Zapytanie do stronicowania musi zaczynać się od SELECT.", "a_strCmd");
-
-            strCmd = strCmd.Remove(0, 6).TrimStart();
-
-            string strDistinctCommand = string.Empty;
-            if (Regex.IsMatch(strCmd, @"^DISTINCT\b", RegexOptions.IgnoreCase))
-            {
-                // DISTINCT musi stać przed TOP
-                strCmd = strCmd.Remove(0, 8).TrimStart();
-                strDistinctCommand = "DISTINCT ";
-            }
-
-            // ORDER BY przed ostatnim ")" należy do podzapytania - wtedy sortowanie zaczynamy od nowa
-            int nOrderIndex = strCmd.LastIndexOf("ORDER BY", StringComparison.OrdinalIgnoreCase);
-            bool bHasOrder = nOrderIndex >= 0 && nOrderIndex > strCmd.LastIndexOf(')');
-
-            List<string> listOrder = new List<string>();
-            if (!string.IsNullOrEmpty(a_strSortByField))
-                listOrder.Add(string.Format("{0} {1}", FormatSortField(a_strSortByField), FormatSortDirection(a_strSortBy)));
-
-            // Klucz na końcu - kolejność wierszy musi być jednoznaczna
-            if (!string.IsNullOrEmpty(a_strFieldID)
-                && (additionalParameters == null || !additionalParameters.DontAttachPrimaryKeyToOrderBy)
-                && !(bHasOrder && strCmd.IndexOf(a_strFieldID, nOrderIndex, StringComparison.OrdinalIgnoreCase) >= 0))
-                listOrder.Add(a_strFieldID);
-
-            if (listOrder.Count > 0)
-                strCmd += (bHasOrder ? ", " : " ORDER BY ") + string.Join(", ", listOrder);
-
-            return string.Format("{0}SELECT {1}TOP {2} {3}", strWithCommand, strDistinctCommand, a_nEnd, strCmd);
-        }
-
-        private static string FormatSortField(string a_strField)
-        {
-            string strName = a_strField.Trim();
-            if (strName.Length > 1 && strName[0] == '[' && strName[strName.Length - 1] == ']')
-                strName = strName.Substring(1, strName.Length - 2).Replace("]]", "]");
-            return "[" + strName.Replace("]", "]]") + "]";
-        }
-
-        private static string FormatSortDirection(string a_strSortBy)
-        {
-            return string.Equals((a_strSortBy ?? string.Empty).Trim(), "DESC", StringComparison.OrdinalIgnoreCase) ? "DESC" : "ASC";
+            return new SqlServer2000Formatter(m_ParentDBFactory).ReturnSelectPagedQuery(a_strCmd, a_nBegin, a_nEnd, a_strFieldID, a_strSortBy, a_strSortByField, additionalParameters);
         }
 
         /// <summary>

@@ -77,6 +77,8 @@ namespace Vision.DataAccess.Tests
         [Theory]
         [InlineData(DataSourceTypes.SqlServer, "", 0, "SELECT TOP 20 CU_ID, CU_NAME FROM CUSTOMER WHERE CU_CITY = 'X' ORDER BY CU_NAME DESC, CU_ID")]
         [InlineData(DataSourceTypes.SqlServer, Cm_strWith, 0, Cm_strWith + "SELECT TOP 20 CU_ID, CU_NAME FROM CUSTOMER WHERE CU_CITY = 'X' ORDER BY CU_NAME DESC, CU_ID")]
+        [InlineData(DataSourceTypes.SqlServer, "", 10, "SELECT A.* FROM (SELECT TOP 20 CU_ID, CU_NAME FROM CUSTOMER WHERE CU_CITY = 'X' ORDER BY CU_NAME DESC, CU_ID)A "
+            + "LEFT JOIN (SELECT TOP 10 CU_ID, CU_NAME FROM CUSTOMER WHERE CU_CITY = 'X' ORDER BY CU_NAME DESC, CU_ID)B ON A.CU_ID = B.CU_ID WHERE B.CU_ID IS NULL  ORDER BY A.CU_NAME DESC ,  A.CU_ID")]
         [InlineData(DataSourceTypes.SqlServer2005, "", 0, "SELECT TOP 20 CU_ID, CU_NAME FROM CUSTOMER WHERE CU_CITY = 'X' ORDER BY CU_NAME DESC, CU_ID")]
         [InlineData(DataSourceTypes.SqlServer2005, "", 10, "SELECT * FROM ( SELECT TOP 20 ROW_NUMBER() OVER (ORDER BY  CU_NAME DESC, CU_ID) as RowNumber, * "
             + "FROM (SELECT CU_ID, CU_NAME FROM CUSTOMER WHERE CU_CITY = 'X' )S )T where T.RowNumber BETWEEN 11 AND 20 ORDER BY T.RowNumber")]
@@ -91,10 +93,8 @@ namespace Vision.DataAccess.Tests
         }
 
         [Fact]
-        public void PagingRefusesLaterPagesWithoutRowNumberAndQuotesTheSortField()
+        public void PagingQuotesTheSortField()
         {
-            Assert.Throws<NotSupportedException>(() => Formatter(DataSourceTypes.SqlServer).ReturnSelectPagedQuery(Cm_strPageCmd, 10, 20, "CU_ID", null));
-
             const string strSort = "CU_NAME]; DROP TABLE CUSTOMER--";
             Assert.Contains("OVER (ORDER BY [CU_NAME]]; DROP TABLE CUSTOMER--] DESC, CU_ID)",
                 Formatter(DataSourceTypes.SqlServer2005).ReturnSelectPagedQuery(Cm_strPageCmd, 10, 20, "CU_ID", "DESC", strSort, null));
