@@ -135,23 +135,40 @@ namespace Vision.DataAccess
         {
             var formatter = this.GetFormatterInstance();
             var sqlCheckIfServerExists = string.Format("select 1 where exists(select * from master.dbo.sysservers where srvname={0})", formatter.FormatValue(a_strServerName));
-            // The query returns a row only when the server exists, so a non-null scalar means it
-            // exists.
-            return GetDBCommand(a_cpDatabase, sqlCheckIfServerExists).ExecuteScalar() != null;
+            try
+            {
+                IDbCommand dbCommand = GetDBCommand(a_cpDatabase, sqlCheckIfServerExists);
+                DBObjects.ContinueOpenConnection(a_cpDatabase, this);
+                // The query returns a row only when the server exists, so a non-null scalar means it
+                // exists.
+                return dbCommand.ExecuteScalar() != null;
+            }
+            finally
+            {
+                DBObjects.VoteCloseConnection(a_cpDatabase, this);
+            }
         }
 
         public void CreateLinkedServer(ClientParams a_cpDatabase, string a_strServerName, string a_strLocalLogin, string a_strRemoteUser, string a_strRemotePassword)
         {
             var formatter = this.GetFormatterInstance();
             var sqlCreate = string.Format("exec sp_addlinkedserver @server={0};", formatter.FormatValue(a_strServerName));
-            var dbCommand = this.GetDBCommand(a_cpDatabase, sqlCreate);
-            dbCommand.ExecuteNonQuery();
+            try
+            {
+                var dbCommand = this.GetDBCommand(a_cpDatabase, sqlCreate);
+                DBObjects.ContinueOpenConnection(a_cpDatabase, this);
+                dbCommand.ExecuteNonQuery();
 
-            // The same command is reused for the login mapping, so the linked server must be added
-            // before this runs.
-            dbCommand.CommandText = string.Format("exec sp_addlinkedsrvlogin @rmtsrvname={0}, @useself=false, @locallogin={1}, @rmtuser={2}, @rmtpassword={3}",
-                new object[] { formatter.FormatValue(a_strServerName), formatter.FormatValue(a_strLocalLogin), formatter.FormatValue(a_strRemoteUser), formatter.FormatValue(a_strRemotePassword) });
-            dbCommand.ExecuteNonQuery();
+                // The same command is reused for the login mapping, so the linked server must be added
+                // before this runs.
+                dbCommand.CommandText = string.Format("exec sp_addlinkedsrvlogin @rmtsrvname={0}, @useself=false, @locallogin={1}, @rmtuser={2}, @rmtpassword={3}",
+                    new object[] { formatter.FormatValue(a_strServerName), formatter.FormatValue(a_strLocalLogin), formatter.FormatValue(a_strRemoteUser), formatter.FormatValue(a_strRemotePassword) });
+                dbCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                DBObjects.VoteCloseConnection(a_cpDatabase, this);
+            }
         }
 
         public override IDbExceptionClassifier ExceptionClassifier

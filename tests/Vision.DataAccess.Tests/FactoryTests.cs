@@ -100,6 +100,9 @@ namespace Vision.DataAccess.Tests
             Assert.Equal(20, sqlExc.Class);
             Assert.Equal(DbExceptionClass.CONFIGURATION_ERROR, sqlFactory.ExceptionClassifier.ClassifyException(sqlExc));
             Assert.Same(sqlExc, sqlFactory.ExceptionClassifier.FindDbException(new DataAccessException("outer", sqlExc)));
+            // The linked-server commands open the client connection first, so the server's refusal shows.
+            Assert.Throws<SqlException>(() => ((SqlDBFactory)sqlFactory).ExistsLinkedServer(cpSql, "LINKED"));
+            Assert.Throws<SqlException>(() => ((SqlDBFactory)sqlFactory).CreateLinkedServer(cpSql, "LINKED", "sa", "u", "p"));
         }
 
         [Fact]
