@@ -99,22 +99,22 @@ namespace Vision.DataAccess.ObjectLock
       return this.ExecuteAndReturnUserId(idcCommand).Equals(a_loItem.UserId);
     }
     /// <summary>
-    /// Test whether the item is locked for specific object and user
+    /// Test whether the item is locked by any user (the procedure gives an empty user for a free item)
     /// </summary>
     /// <param name="a_loItem">lock object instance</param>
-    /// <returns>true whether the item is locked for specific object and user</returns>
+    /// <returns>true whether the item is locked by any user</returns>
     public bool IsLockFor_WithoutCheckUser(LockObj a_loItem)
     {
 
       IDbCommand idcCommand = this.GetCommand(DBObjectLock.GET_ITEM_LOCKING_USER);
       MapLockObject(idcCommand, a_loItem);
       idcCommand.Parameters.Add(DbFactory.GetDBParameter(this.m_sfFormatter.GetParameter("SessionGuid"), a_loItem.SessionGuid));
-      return !this.ExecuteAndReturnUserId(idcCommand).Equals(0);
+      return !this.ExecuteAndReturnUserId(idcCommand).Equals(string.Empty);
     }
     public bool IsLockForOrFree(LockObj a_loItem)
     {
 
-      return this.IsLockFor(a_loItem) || true;
+      return this.IsLockFor(a_loItem) || !this.IsLockFor_WithoutCheckUser(a_loItem);
     }
 
     /// <summary>

@@ -7,7 +7,7 @@ namespace Vision.DataAccess.Tests
     /// <summary>
     /// The Firebird test database (VDA_FIREBIRD, set by scripts/start-test-databases.sh), made anew
     /// once for all Firebird tests: CUSTOMER and ORDERS joined by a foreign key, an index, two views,
-    /// an audited NOTE table and the two history tables.
+    /// an audited NOTE table, the two history tables and DBObjectLock's lock procedures.
     /// </summary>
     public class FirebirdDatabase
     {
@@ -34,6 +34,15 @@ namespace Vision.DataAccess.Tests
             "INSERT INTO CUSTOMER (CU_NAME, CU_CITY) VALUES ('Beta', 'Gdańsk')",
             "INSERT INTO CUSTOMER (CU_NAME, CU_CITY) VALUES ('Gamma', 'Kraków')",
             "INSERT INTO ORDERS (OR_CUSTOMER_ID, OR_AMOUNT) VALUES (1, 10.5)",
+            // DBObjectLock's procedures for an item known by its number, on a lock table.
+            "CREATE TABLE DTL_LOCK (DTL_ITEM_ID INTEGER NOT NULL PRIMARY KEY, DTL_USR_ID VARCHAR(255) NOT NULL)",
+            @"CREATE PROCEDURE LockItem (ItemId INTEGER, UserId VARCHAR(255), SessionGuid CHAR(16) CHARACTER SET OCTETS)
+                AS BEGIN UPDATE OR INSERT INTO DTL_LOCK VALUES (:ItemId, :UserId); END",
+            @"CREATE PROCEDURE GetItemLockingUser (ItemId INTEGER, SessionGuid CHAR(16) CHARACTER SET OCTETS)
+                RETURNS (UserId VARCHAR(255))
+                AS BEGIN UserId = COALESCE((SELECT DTL_USR_ID FROM DTL_LOCK WHERE DTL_ITEM_ID = :ItemId), ''); END",
+            @"CREATE PROCEDURE UnlockItem (ItemId INTEGER, SessionGuid CHAR(16) CHARACTER SET OCTETS)
+                AS BEGIN DELETE FROM DTL_LOCK WHERE DTL_ITEM_ID = :ItemId; END",
         };
 
         public FirebirdDatabase()

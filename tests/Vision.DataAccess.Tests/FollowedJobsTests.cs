@@ -10,10 +10,19 @@ namespace Vision.DataAccess.Tests
 {
     /// <summary>
     /// Jobs 10-12 and 25, whose servers or assemblies are not here: what runs before the server,
-    /// and the provider's or loader's own error where it is reached (SQL Server on a closed port).
+    /// and the provider's or loader's own error where it is reached (SQL Server on a closed port);
+    /// DBObjectLock also on Firebird, against the fixture's lock procedures.
     /// </summary>
+    [Collection("Firebird")]
     public class FollowedJobsTests
     {
+        private readonly FirebirdDatabase m_db;
+
+        public FollowedJobsTests(FirebirdDatabase a_db)
+        {
+            m_db = a_db;
+        }
+
         private static ClientParams NewSqlServerParams()
         {
             return SqlFormatterTests.NewClientParams(DataSourceTypes.SqlServer);
@@ -56,6 +65,23 @@ namespace Vision.DataAccess.Tests
         {
             DBObjectLock oLock = new DBObjectLock(NewSqlServerParams());
             Assert.Throws<SqlException>(() => oLock.TryLock(new LockObj(7, Guid.Empty, Guid.NewGuid(), "ann", Guid.NewGuid())));
+        }
+
+        [Fact]
+        public void DBObjectLockRefusesAnotherUserUntilReleased()
+        {
+            using (DBObjectLock oAnn = new DBObjectLock(m_db.NewClientParams()))
+            using (DBObjectLock oBob = new DBObjectLock(m_db.NewClientParams()))
+            {
+                LockObj loAnn = new LockObj(7, Guid.Empty, Guid.Empty, "ann", Guid.NewGuid());
+                LockObj loBob = new LockObj(7, Guid.Empty, Guid.Empty, "bob", Guid.NewGuid());
+                // TryLock answers false when it took the lock, true when someone else holds it.
+                Assert.False(oAnn.TryLock(loAnn));
+                Assert.True(oBob.TryLock(loBob));
+                oAnn.RemoveLock(loAnn);
+                Assert.False(oBob.TryLock(loBob));
+                Assert.True(oBob.IsLockFor(loBob));
+            }
         }
 
         [Fact]
