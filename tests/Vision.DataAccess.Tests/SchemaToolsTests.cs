@@ -45,6 +45,13 @@ namespace Vision.DataAccess.Tests
                 a_col.NumericScale, a_col.Nullable, a_col.PrimaryKey, a_col.ForeignKey, a_col.Default);
         }
 
+        private static SchemeSqlGenerator Generator(ClientParams.DataSourceTypes a_eTarget)
+        {
+            return a_eTarget == ClientParams.DataSourceTypes.Postgres_npgsql
+                ? new PostgresSqlSchemeSqlGenerator(ClientParams.DialectTypes.PostgreSQL)
+                : SchemeSqlGenerator.GetInstance(a_eTarget);
+        }
+
         private static SchemeTable Orders(string a_strServer, string a_strDataBase)
         {
             SchemeTable table = new SchemeTable { Name = "ORDERS", Schema = "", ServerName = a_strServer, DataBaseName = a_strDataBase };
@@ -192,9 +199,7 @@ namespace Vision.DataAccess.Tests
         public void CreateScriptHoldsTablesInKeyOrderWithKeysAndRelation(ClientParams.DataSourceTypes a_eTarget, string a_strFkStart)
         {
             SchemeSerializeObject snapshot = ReadSnapshot();
-            SchemeSqlGenerator generator = a_eTarget == ClientParams.DataSourceTypes.Postgres_npgsql
-                ? new PostgresSqlSchemeSqlGenerator(ClientParams.DialectTypes.PostgreSQL)
-                : SchemeSqlGenerator.GetInstance(a_eTarget);
+            SchemeSqlGenerator generator = Generator(a_eTarget);
 
             string sql = Flat(generator.GenerateSchemeSql(new[] { snapshot.Tables["ORDERS"], snapshot.Tables["CUSTOMER"] }));
 
@@ -223,7 +228,7 @@ namespace Vision.DataAccess.Tests
             relation.FKColumns.AddRange(notes.Columns);
             notes.Relations.Add(relation);
             bool bPostgres = a_eTarget == ClientParams.DataSourceTypes.Postgres_npgsql;
-            SchemeSqlGenerator generator = bPostgres ? new PostgresSqlSchemeSqlGenerator(ClientParams.DialectTypes.PostgreSQL) : SchemeSqlGenerator.GetInstance(a_eTarget);
+            SchemeSqlGenerator generator = Generator(a_eTarget);
             generator.GenerateDropTables = false;
             generator.MaxDbObjectLength = 12;
 
