@@ -68,8 +68,8 @@ namespace Vision.DataAccess
 
       // Keyed by the short CLR type name; a parameter or scalar return type missing here throws
       // KeyNotFoundException in BuildParamsList or BuildReturnValue.
-      Sm_dicCLR2SQLMap["SqlBytes"] = "BINARY(4000)";
-      Sm_dicCLR2SQLMap["SqlBinary"] = "BINARY(4000)";
+      Sm_dicCLR2SQLMap["SqlBytes"] = "VARBINARY(4000)";
+      Sm_dicCLR2SQLMap["SqlBinary"] = "VARBINARY(4000)";
       Sm_dicCLR2SQLMap["SqlChars"] = "NVARCHAR(4000)";
       Sm_dicCLR2SQLMap["SqlString"] = "NVARCHAR(4000)";
       Sm_dicCLR2SQLMap["SqlGuid"] = "UNIQUEIDENTIFIER";
@@ -205,7 +205,7 @@ namespace Vision.DataAccess
     private void DeleteCLRObjects()
     {
       // Gets object defined in given assembly
-      string strCmd = @"SELECT asmmod.assembly_method, ob.type FROM sys.assembly_modules asmmod " +
+      string strCmd = @"SELECT asmmod.assembly_method, ob.type, ob.[name] FROM sys.assembly_modules asmmod " +
         "JOIN sys.assemblies asm ON asmmod.assembly_id = asm.assembly_id AND asm.[name] = @name " +
         "JOIN sys.objects ob ON ob.[object_id] = asmmod.[object_id]";
 
@@ -218,7 +218,7 @@ namespace Vision.DataAccess
       while (dr.Read())
       {
         // Build names to be dropped
-        lstCommands.Add(string.Format("DROP {0} [{1}]", Sm_dicCLRTypes[dr["type"].ToString()], dr["assembly_method"]));
+        lstCommands.Add(string.Format("DROP {0} [{1}]", Sm_dicCLRTypes[dr["type"].ToString()], dr["name"]));
       }
       if (dr != null && !dr.IsClosed)
         dr.Close();
@@ -313,27 +313,29 @@ namespace Vision.DataAccess
     /// <returns>Query to use to create object in SQL server</returns>
     private string BuildCreateQuery(MethodInfo a_miMethod)
     {
-      // Only the first custom attribute is inspected; a static method whose first attribute is
-      // neither a procedure nor a function attribute aborts the whole registration with
-      // NotImplementedException.
+      // The first procedure or function attribute found is used; a static method carrying
+      // neither is skipped.
       if (!a_miMethod.IsStatic)
         return null;
       object[] arrAttribs = a_miMethod.GetCustomAttributes(true);
       if (arrAttribs.Length == 0)
         return null;
+      object objAttrib = Array.Find<object>(arrAttribs, delegate(object a_objAttrib) { return a_objAttrib is SqlProcedureAttribute || a_objAttrib is SqlFunctionAttribute; });
+      if (objAttrib == null)
+        return null;
 
       StringBuilder sbCommand = new StringBuilder("CREATE");
 
-      if (arrAttribs[0] is SqlProcedureAttribute)
+      if (objAttrib is SqlProcedureAttribute)
       {
-        SqlProcedureAttribute sqlProcAttrib = arrAttribs[0] as SqlProcedureAttribute;
+        SqlProcedureAttribute sqlProcAttrib = objAttrib as SqlProcedureAttribute;
 
         sbCommand.AppendFormat(" PROCEDURE {0}", BuildName(sqlProcAttrib.Name, a_miMethod.Name));
         sbCommand.Append(BuildParamsList(a_miMethod.GetParameters(), string.Empty));
       }
-      else if (arrAttribs[0] is SqlFunctionAttribute)
+      else if (objAttrib is SqlFunctionAttribute)
       {
-        SqlFunctionAttribute sqlFuncAttrib = arrAttribs[0] as SqlFunctionAttribute;
+        SqlFunctionAttribute sqlFuncAttrib = objAttrib as SqlFunctionAttribute;
 
         sbCommand.AppendFormat(" FUNCTION {0}", BuildName(sqlFuncAttrib.Name, a_miMethod.Name));
         // A function with no parameters still needs an empty "()" in T-SQL, whereas a procedure
@@ -346,7 +348,7 @@ namespace Vision.DataAccess
         throw new NotImplementedException(Resources.AktualnieDostepneJestTylko);
 
       // The type name is bracketed because a namespaced FullName contains dots.
-      sbCommand.AppendFormat(" AS EXTERNAL NAME {0}.[{1}].{2}", m_asmPackage.GetName().Name,
+      sbCommand.AppendFormat(" AS EXTERNAL NAME [{0}].[{1}].{2}", m_asmPackage.GetName().Name,
         a_miMethod.DeclaringType.FullName, a_miMethod.Name);
 
 
