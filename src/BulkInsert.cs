@@ -343,6 +343,7 @@ namespace Vision.DataAccess
           return;
         }
 
+        IDictionary dicSavedMapping = m_dicUserColumnMapping;
         if (m_dicUserColumnMapping == null || m_dicUserColumnMapping.Count == 0)
         {
           // With no mapping, file field i goes to table column i; fields past the table's column
@@ -350,18 +351,25 @@ namespace Vision.DataAccess
           m_dicUserColumnMapping = CreateUserDictionary(columnsName);
         }
 
-        for (int i = 0; i < columnsName.Length; i++)
+        try
         {
-          GetFormatParameter(i,
-            out a_strHostFieldDataLength,
-            out a_strFieldTerminatorLocal,
-            out a_strColumnIndex,
-            out a_strColumnName);
+          for (int i = 0; i < columnsName.Length; i++)
+          {
+            GetFormatParameter(i,
+              out a_strHostFieldDataLength,
+              out a_strFieldTerminatorLocal,
+              out a_strColumnIndex,
+              out a_strColumnName);
 
-          if (i != columnsName.Length - 1)
-            sw.Write(GetFormatLine(i, a_strHostFieldDataLength, a_strFieldTerminatorLocal, a_strColumnIndex, a_strColumnName));
-          else
-            sw.Write(GetFormatLine(i, a_strHostFieldDataLength, "\\r\\n", a_strColumnIndex, a_strColumnName));
+            if (i != columnsName.Length - 1)
+              sw.Write(GetFormatLine(i, a_strHostFieldDataLength, a_strFieldTerminatorLocal, a_strColumnIndex, a_strColumnName));
+            else
+              sw.Write(GetFormatLine(i, a_strHostFieldDataLength, "\\r\\n", a_strColumnIndex, a_strColumnName));
+          }
+        }
+        finally
+        {
+          m_dicUserColumnMapping = dicSavedMapping;
         }
       }
     }
@@ -490,7 +498,9 @@ namespace Vision.DataAccess
     private string[] ReadFirstRow(string a_strFileName)
     {
       string[] ret;
-      using (StreamReader sr = new StreamReader(a_strFileName))
+      int nCodePage;
+      Encoding enc = (m_strCodePage != null && int.TryParse(m_strCodePage, out nCodePage)) ? Encoding.GetEncoding(nCodePage) : Encoding.Default;
+      using (StreamReader sr = new StreamReader(a_strFileName, enc))
       {
         string header = sr.ReadLine();
         // The terminator must be a single character, or char.Parse throws; an empty file gives
@@ -516,7 +526,7 @@ namespace Vision.DataAccess
     private string PrepareBulkInsertCmd(string a_strTableName, string a_strFileName, string a_strFieldTerminator)
     {
       StringBuilder strCmd = new StringBuilder();
-      strCmd.AppendFormat("BULK INSERT [{0}] FROM '{1}' WITH(", a_strTableName.Replace("]", "]]"), a_strFileName.Replace("'", "''"));
+      strCmd.AppendFormat("BULK INSERT [{0}] FROM '{1}' WITH(", a_strTableName.Replace("]", "]]"), Path.Combine(m_strNetworkDirectory, Path.GetFileName(a_strFileName)).Replace("'", "''"));
       // Apostrophes are doubled so each path and terminator stays inside its T-SQL string literal.
       strCmd.AppendFormat("FIELDTERMINATOR = '{0}'", a_strFieldTerminator == null ? null : a_strFieldTerminator.Replace("'", "''"));
       if (m_strRowTerminator != null)
