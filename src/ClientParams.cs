@@ -224,8 +224,8 @@ namespace Vision.DataAccess
         #region Dictionary
 		private static System.Collections.Generic.Dictionary<string, DataSourceTypes> Sm_dicDataSourceMappings;
 		/// <summary>
-		/// These caches are filled lazily from the attributes under a lock. Reads outside the lock
-		/// are not synchronized with writers.
+		/// These caches are filled lazily from the attributes under a lock. Reads are also made
+		/// under the same lock.
 		/// </summary>
 		private static readonly System.Collections.Generic.Dictionary<DataSourceTypes, DialectTypes[]> Sm_dctDialectMappings = new System.Collections.Generic.Dictionary<DataSourceTypes, DialectTypes[]>();
 		private static readonly System.Collections.Generic.Dictionary<DialectTypes, DialectFamily> Sm_dctDialectFamilyMappings = new System.Collections.Generic.Dictionary<DialectTypes, DialectFamily>();
@@ -329,9 +329,10 @@ namespace Vision.DataAccess
 
 		private static void InitDictionaryDataSourceMappings()
 		{
-			Sm_dicDataSourceMappings = new Dictionary<string, DataSourceTypes>();
-			Sm_dicDataSourceMappings.Add("System.Data.SqlClient", DataSourceTypes.SqlServer2005);
-			Sm_dicDataSourceMappings.Add("System.Data.SqlClient2000", DataSourceTypes.SqlServer2000);
+			Dictionary<string, DataSourceTypes> dicMappings = new Dictionary<string, DataSourceTypes>();
+			dicMappings.Add("System.Data.SqlClient", DataSourceTypes.SqlServer2005);
+			dicMappings.Add("System.Data.SqlClient2000", DataSourceTypes.SqlServer2000);
+			Sm_dicDataSourceMappings = dicMappings;
 		}
 		#endregion
 
@@ -469,28 +470,25 @@ namespace Vision.DataAccess
 
 		public static DialectTypes[] GetDialectByDataSource(DataSourceTypes a_dataSource)
 		{
-			if (!Sm_dctDialectMappings.ContainsKey(a_dataSource))
+			lock (Sm_dctDialectMappings)
 			{
-				lock (Sm_dctDialectMappings)
+				if (!Sm_dctDialectMappings.ContainsKey(a_dataSource))
 				{
-					if (!Sm_dctDialectMappings.ContainsKey(a_dataSource))
+					List<DialectTypes> lstDialects = new List<DialectTypes>();
+					// Inherited attributes are included, and the dialects from all Dialect
+					// attributes are appended in the order they are returned.
+					foreach (object oAttribute in typeof(DataSourceTypes).GetField(a_dataSource.ToString()).GetCustomAttributes(typeof(DialectAttribute), true))
 					{
-						List<DialectTypes> lstDialects = new List<DialectTypes>();
-						// Inherited attributes are included, and the dialects from all Dialect
-						// attributes are appended in the order they are returned.
-						foreach (object oAttribute in typeof(DataSourceTypes).GetField(a_dataSource.ToString()).GetCustomAttributes(typeof(DialectAttribute), true))
-						{
-							DialectAttribute dialectAttribute = oAttribute as DialectAttribute;
-							if (dialectAttribute == null)
-								continue;
+						DialectAttribute dialectAttribute = oAttribute as DialectAttribute;
+						if (dialectAttribute == null)
+							continue;
 
-							lstDialects.AddRange(dialectAttribute.AllowDataSources);
-						}
-						Sm_dctDialectMappings.Add(a_dataSource, lstDialects.ToArray());
+						lstDialects.AddRange(dialectAttribute.AllowDataSources);
 					}
+					Sm_dctDialectMappings.Add(a_dataSource, lstDialects.ToArray());
 				}
+				return Sm_dctDialectMappings[a_dataSource];
 			}
-			return Sm_dctDialectMappings[a_dataSource];
 		}
 
 		public static DialectTypes GetDefaultDialect(DataSourceTypes a_dataSource)
@@ -508,23 +506,20 @@ namespace Vision.DataAccess
 		public static DialectFamily GetFamilyByDialect(DialectTypes a_dialect)
 		{
 			DialectFamily family;
-			if (!Sm_dctDialectFamilyMappings.TryGetValue(a_dialect, out family))
+			lock (Sm_dctDialectFamilyMappings)
 			{
-				lock (Sm_dctDialectFamilyMappings)
+				if (!Sm_dctDialectFamilyMappings.TryGetValue(a_dialect, out family))
 				{
-					if (!Sm_dctDialectFamilyMappings.TryGetValue(a_dialect, out family))
+					family = DialectFamily.None;
+					object[] oAttributes = typeof(DialectTypes).GetField(a_dialect.ToString()).GetCustomAttributes(typeof (DialectFamilyAttribute), true);
+					// A dialect with no family attribute, or with more than one, maps to None.
+					if (oAttributes.Length == 1)
 					{
-						family = DialectFamily.None;
-						object[] oAttributes = typeof(DialectTypes).GetField(a_dialect.ToString()).GetCustomAttributes(typeof (DialectFamilyAttribute), true);
-						// A dialect with no family attribute, or with more than one, maps to None.
-						if (oAttributes.Length == 1)
-						{
-							DialectFamilyAttribute dialectFamilyAttribute = oAttributes[0] as DialectFamilyAttribute;
-							if (dialectFamilyAttribute != null)
-								family = dialectFamilyAttribute.Family;
-						}
-						Sm_dctDialectFamilyMappings.Add(a_dialect, family);
+						DialectFamilyAttribute dialectFamilyAttribute = oAttributes[0] as DialectFamilyAttribute;
+						if (dialectFamilyAttribute != null)
+							family = dialectFamilyAttribute.Family;
 					}
+					Sm_dctDialectFamilyMappings.Add(a_dialect, family);
 				}
 			}
 			return family;
