@@ -12,7 +12,7 @@ namespace Vision.DataAccess
     {
         /// <summary>
         /// Holds either a DataSourceTypes name or the name of the setting that stores it;
-        /// GetDataSourceType may overwrite it with the resolved name.
+        /// GetDataSourceType resolves it without changing it.
         /// </summary>
         public string m_strSourceTypeParam;
 
@@ -39,8 +39,8 @@ namespace Vision.DataAccess
             object oData = a_settings.GetValue(pd.Number);
             string strConnection = oData as string;
             // A value that is not a string is reported as an error regardless of the Error flag.
-            // If the value is null, oData.GetType() throws.
-            if (strConnection == null) return new SettingCheckResult(true, pd, Vision.DataAccess.Properties.Resources.ParametrMusiBycTypuString + oData.GetType().FullName);
+            // A null value is reported as "null" in place of a type name.
+            if (strConnection == null) return new SettingCheckResult(true, pd, Vision.DataAccess.Properties.Resources.ParametrMusiBycTypuString + (oData == null ? "null" : oData.GetType().FullName));
 
             string msg;
             ClientParams.DataSourceTypes sourceType = GetDataSourceType(a_settings);
@@ -86,7 +86,8 @@ namespace Vision.DataAccess
                 if (value is ClientParams.DataSourceTypes)
                     return (ClientParams.DataSourceTypes) value;
                 else if (value is string && Enum.IsDefined(typeof(ClientParams.DataSourceTypes), value))
-                    m_strSourceTypeParam = (string) value;
+                    return (ClientParams.DataSourceTypes) Enum.Parse(
+                        typeof(ClientParams.DataSourceTypes), (string) value);
                 else return ClientParams.DataSourceTypes.None;
 
             }
