@@ -125,8 +125,9 @@ namespace Vision.DataAccess.DBSchema
             for (int i = 0; i < arrODBtView.Length; i++)
             {
                 string v_strTableName = (string)dtAllTables.Rows[i]["TABLE_NAME"];
+                string v_strTableSchema = dtAllTables.Rows[i]["TABLE_SCHEMA"] as string ?? a_strSchema;
                 OleDBSchemaTable odbstView = new OleDBSchemaTable(this.m_oleDBConnection.DataSource, v_strTableName,
-                    a_strCatalog, a_strSchema, dtAllTables, dtPrimaryKey, dtColumns, dtForeignKeys);
+                    a_strCatalog, v_strTableSchema, dtAllTables, dtPrimaryKey, dtColumns, dtForeignKeys);
                 // Runs one query per table, and each query closes the connection. The next schema
                 // read reopens it through LoadInfo.
                 this.SetIdentityColumn(odbstView);
@@ -239,10 +240,10 @@ namespace Vision.DataAccess.DBSchema
         /// </summary>
         private string FindIdentityColumn(DataTable a_dtSchemaTable)
         {
-            // Reads the schema-table columns by position: 0 is the column name, and 9 is cast to
-            // bool as the identity flag. A DBNull at 9 would throw on the cast.
+            // Reads the schema-table columns: 0 is the column name, and IsAutoIncrement is cast to
+            // bool as the identity flag. A DBNull there would throw on the cast.
             foreach (DataRow drSchemaRow in a_dtSchemaTable.Rows)
-                if ((bool)(drSchemaRow[9]))
+                if ((bool)(drSchemaRow["IsAutoIncrement"]))
                     return (string)(drSchemaRow[0]);
             return String.Empty;
         }
