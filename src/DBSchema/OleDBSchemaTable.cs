@@ -568,11 +568,11 @@ namespace Vision.DataAccess.DBSchema
 			//obu tabelach
 			foreach (OleDBSchemaRelation odbsrRelation1 in Relations)
 			{
-				// One relation in which this table is not the primary-key side abandons the entire
-				// report, including differences already gathered, and returns an empty string.
+				// A relation in which this table is not the primary-key side is skipped; the rest
+				// of the report is still gathered.
 				if (odbsrRelation1.PrimaryKeyTable != Name)
 				{
-					return "";// dla obcych tabel nie tworzymy raportu
+					continue;// dla obcych tabel nie tworzymy raportu
 				}
 				int iIndex;
 				if ((iIndex = Array.IndexOf(a_odbsrSchemat, odbsrRelation1)) < 0)
@@ -594,6 +594,10 @@ namespace Vision.DataAccess.DBSchema
 			//z tabel, ale nie wystêpuj¹ w pierwszej
 			foreach (OleDBSchemaRelation odbsrRelation2 in a_odbsrSchemat)
 			{
+				if (odbsrRelation2.PrimaryKeyTable != Name)
+				{
+					continue;// dla obcych tabel nie tworzymy raportu
+				}
 				if (Array.IndexOf(arrTable1Unique, odbsrRelation2) < 0)
 				{
 					arrAux3.Add(odbsrRelation2);
