@@ -172,12 +172,12 @@ namespace Vision.DataAccess.DBSchemaInfo
         }
 
         /// <summary>
-        /// The cache key omits the relations flag, so a definition cached without relations is
-        /// returned even when relations are asked for.
+        /// The cache key omits the relations flag, so when relations are asked for the definition
+        /// is fetched again and replaces the cached entry.
         /// </summary>
         public virtual SchemeTable GetTable(string a_strTableName, bool a_bWithRelations)
         {
-            if (this.m_iTablesCache.Get(a_strTableName) == null)
+            if (a_bWithRelations || this.m_iTablesCache.Get(a_strTableName) == null)
             {
                 foreach (SchemeTable table in this.GetSchemeTable(a_strTableName, a_bWithRelations))
                     this.m_iTablesCache.Add(a_strTableName, table, new TimeSpan(1L));
