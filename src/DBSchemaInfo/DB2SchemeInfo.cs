@@ -64,15 +64,16 @@ namespace Vision.DataAccess.DBSchemaInfo
 		private static string BuildConnStringForDb2OleDb(string a_strConnectionString)
 		{
 			// The connection string is lowercased before parsing, so keys are looked up in
-			// lowercase. Values such as the password are lowercased too. A missing key throws
-			// KeyNotFoundException, which the constructor swallows.
+			// lowercase. The password is taken from the original string with its case kept. A missing
+			// key throws KeyNotFoundException, which the constructor swallows.
 			Dictionary<string, string> dConnParms = str.ConvertToDictionary(a_strConnectionString.ToLower());
+			Dictionary<string, string> dOrigParms = new Dictionary<string, string>(str.ConvertToDictionary(a_strConnectionString), System.StringComparer.OrdinalIgnoreCase);
 			StringBuilder strbConnString = new StringBuilder();
 			// Port 50000 and package collection "pkg" are fixed and are not taken from the source
 			// string.
 			strbConnString.Append("Provider=DB2OLEDB;Network Port=50000;");
 			strbConnString.AppendFormat("User Id={0};", dConnParms["user id"]);
-			strbConnString.AppendFormat("Password={0};", dConnParms["password"]);
+			strbConnString.AppendFormat("Password={0};", dOrigParms["password"]);
 			// The IBMDADB2 Data Source becomes the DB2OLEDB Initial Catalog, and Location becomes
 			// Network Address; the other builder maps them back.
 			strbConnString.AppendFormat("Initial Catalog={0};", dConnParms["data source"]);
@@ -85,9 +86,10 @@ namespace Vision.DataAccess.DBSchemaInfo
 		{
 			StringBuilder strbConnString = new StringBuilder();
 			Dictionary<string, string> dConnParms = str.ConvertToDictionary(a_strConnectionString.ToLower());
+			Dictionary<string, string> dOrigParms = new Dictionary<string, string>(str.ConvertToDictionary(a_strConnectionString), System.StringComparer.OrdinalIgnoreCase);
 			strbConnString.Append("Provider=IBMDADB2;");
 			strbConnString.AppendFormat("User ID={0};", dConnParms["user id"]);
-			strbConnString.AppendFormat("Password={0};", dConnParms["password"]);
+			strbConnString.AppendFormat("Password={0};", dOrigParms["password"]);
 			strbConnString.AppendFormat("Data Source={0};", dConnParms["initial catalog"]);
 			strbConnString.AppendFormat("Location={0};", dConnParms["network address"]);
 			return strbConnString.ToString();
