@@ -202,8 +202,8 @@ from
 
             foreach (var l_relation in l_tableData.Relations)
             {
-                // Find returns null when the referenced table is not in this collection (for
-                // example, a single-table lookup), and the PKColumns loop then dereferences it.
+                // The referenced table is found because every table is read, also for a
+                // single-table lookup (see GetSchemeTable).
                 var l_pkTable = a_allTables.Find(t => t.Name == l_relation.PKTableName);
                 var l_convertedRelation = new SchemeRelation
                 {
@@ -670,8 +670,8 @@ ORDER BY R.RDB$FIELD_POSITION";
                    return "blob";
            }
 
-           // Any type code not listed stops column loading with an exception.
-           throw new NotImplementedException("Unknown type" + type);
+           // Any type code not listed is reported as unknown.
+           return "unknown";
         }
     }
 }
