@@ -371,11 +371,11 @@ namespace Vision.DataAccess.DBSchemaInfo
                     pcol.Name = (string)drColumn["COLUMN_NAME"];
                     pcol.DataType = Convert.ToDecimal(drColumn["DATA_TYPE"]);
                     pcol.DataTypeName = Convert.ToString(drColumn["TYPE_NAME"]);
-                    // NUM_PREC_RADIX, the number base, is stored as the numeric precision, and it
-                    // is only set when the value is not DBNull.
-                    if (!(drColumn["NUM_PREC_RADIX"] is DBNull))
+                    // NUM_PREC_RADIX is only set for numeric columns; for those COLUMN_SIZE holds
+                    // the precision, which is stored as the numeric precision when not DBNull.
+                    if (!(drColumn["NUM_PREC_RADIX"] is DBNull) && !(drColumn["COLUMN_SIZE"] is DBNull))
                     {
-                        pcol.NumericPrecision = Convert.ToDecimal(drColumn["NUM_PREC_RADIX"]);
+                        pcol.NumericPrecision = Convert.ToDecimal(drColumn["COLUMN_SIZE"]);
                     }
                     if (!(drColumn["COLUMN_SIZE"] is DBNull))
                     {
