@@ -74,8 +74,8 @@ namespace Vision.DataAccess.DBSchemaInfo
 			DataTable dtPKConstraints = GetDTPKConstraints(DataBaseName, tableNamePart);
 			DataTable dtRelations = GetDTRelations(DataBaseName);
 			DataTable dtIndexes = GetDTIndexes(DataBaseName);
-			// Passing null works only after the comment dictionary already exists; otherwise the
-			// row loops in CreateExtraInfoDicts throw.
+			// Null tables only make sure the dictionaries exist; comments come from the full table
+			// collection.
 			CreateExtraInfoDicts(null, null);
 
 			SchemeObjectCollection<SchemeTable> stcTables = new SchemeObjectCollection<SchemeTable>();
@@ -399,12 +399,12 @@ namespace Vision.DataAccess.DBSchemaInfo
 
 		protected virtual	void	CreateExtraInfoDicts(DataTable a_dtTables, DataTable a_dtColumns)
 		{
-			// Comments are collected only on the first call. When that first call passes null
-			// tables (single table or view lookups), enumerating their rows throws, so comments
-			// can only be built through the full table collection.
+			// Comments are collected once, from the first call that passes tables; single table or
+			// view lookups pass null tables and only get an empty dictionary.
 			if (m_dObjectsComments == null)
-			{
 				m_dObjectsComments = new Dictionary<string, string>();
+			if (m_dObjectsComments.Count == 0 && a_dtTables != null && a_dtColumns != null)
+			{
 				foreach (DataRow table in a_dtTables.Rows)
 				{
 					if (!(table["DESCRIPTION"] is DBNull))
@@ -702,9 +702,9 @@ namespace Vision.DataAccess.DBSchemaInfo
 			string pkTable = GetUniqueTableName(a_drRelationInfo["PK_TABLE_SCHEMA"], a_drRelationInfo["PK_TABLE_NAME"]);
 			string fkTable = GetUniqueTableName(a_drRelationInfo["FK_TABLE_SCHEMA"], a_drRelationInfo["FK_TABLE_NAME"]);
 
-			// This compares with the plain Name, while GetUniqueTableName adds the schema when
-			// present, so with a schema the PK side is always looked up through GetSchemeTable.
-			if (pkTable == a_stTable.Name)
+			// This compares with UniqueName, which like GetUniqueTableName includes the schema when
+			// present.
+			if (pkTable == a_stTable.UniqueName)
 			{
 				stNewRelation.PKTable = a_stTable;
 				// The other end is reloaded without relations, which prevents endless recursion
@@ -805,7 +805,7 @@ namespace Vision.DataAccess.DBSchemaInfo
 				{
 					Table = a_stTable,
 					Name = indexName,
-					Type = a_drIndexInfo["TYPE"] == DBNull.Value ? -1 : (int)a_drIndexInfo["TYPE"],
+					Type = a_drIndexInfo["TYPE"] == DBNull.Value ? -1 : Convert.ToInt32(a_drIndexInfo["TYPE"]),
 					AutoUpdate = a_drIndexInfo["AUTO_UPDATE"] != DBNull.Value && ConvertToBoolean(a_drIndexInfo["AUTO_UPDATE"]),
 					IsClustred = a_drIndexInfo["CLUSTERED"] != DBNull.Value && ConvertToBoolean(a_drIndexInfo["CLUSTERED"]),
 					IsPrimaryKey = a_drIndexInfo["PRIMARY_KEY"] != DBNull.Value && ConvertToBoolean(a_drIndexInfo["PRIMARY_KEY"]),
@@ -831,7 +831,8 @@ namespace Vision.DataAccess.DBSchemaInfo
 			// Procedure text is likewise filled on demand through FillProcedureCode.
 			stNewProcedure.ProcedureTextNeeded += SchemeProcedure_ProcedureTextNeeded;
 
-			foreach (DataRow parameter in a_arrParameters)
+			// A single-procedure lookup passes no parameter rows.
+			foreach (DataRow parameter in a_arrParameters ?? new DataRow[0])
 			{
 				SchemeProcedureParameter stNewParameter =
 					new SchemeProcedureParameter
