@@ -34,7 +34,7 @@ namespace Vision.DataAccess.DBSchemaInfo
 		public OracleManagedSchemeCollector(DbConnection a_conn, string a_userId = "user id"): base(a_conn, a_userId)
 		{
 			m_DbConnection = a_conn;
-			m_userId = a_userId;
+			m_userId = a_userId == "user id" ? null : a_userId;
 			m_lstAvailableData = new List<string>();
 
 			ContinueOpenConnection();
@@ -285,14 +285,13 @@ namespace Vision.DataAccess.DBSchemaInfo
 			if (!m_lstAvailableData.Contains("indexes"))
 				return;
 
-			DataTable dtIndexes = m_DbConnection.GetSchema("Indexes", new String[] {a_schemeTable.Schema, a_schemeTable.Name} );
+			DataTable dtIndexes = m_DbConnection.GetSchema("Indexes", new String[] {null, null, a_schemeTable.Schema, a_schemeTable.Name} );
 
 			foreach (DataRow dr in dtIndexes.Rows)
 			{
 				SchemeIndex indx;
 				string strIndexName = (string)dr["INDEX_NAME"];
-				// A multi-column index yields one row per column; rows after the first add to the
-				// existing index.
+				// An index name met again adds to the index already created.
 				if (a_schemeTable.Indexes[strIndexName] != null)
 					indx = a_schemeTable.Indexes[strIndexName];
 				else
@@ -303,7 +302,10 @@ namespace Vision.DataAccess.DBSchemaInfo
 					indx.IsUnique = Convert.ToString(dr["UNIQUENESS"]) == "UNIQUE";
 					a_schemeTable.Indexes.Add(indx);
 				}
-				indx.Columns.Add(a_schemeTable.Columns[Convert.ToString(dr["TABLE_NAME"])]);
+				// Indexes rows name no columns; IndexColumns restricted by index owner, index name,
+				// table owner and table name gives them.
+				foreach (DataRow drColumn in m_DbConnection.GetSchema("IndexColumns", new String[] {Convert.ToString(dr["OWNER"]), strIndexName, a_schemeTable.Schema, a_schemeTable.Name}).Rows)
+					indx.Columns.Add(a_schemeTable.Columns[Convert.ToString(drColumn["COLUMN_NAME"])]);
 			}
 		}
 
@@ -335,11 +337,9 @@ namespace Vision.DataAccess.DBSchemaInfo
 						column.Nullable = Convert.ToString(dr["NULLABLE"]) == "Y";
 						column.ColumnPosition = Convert.ToInt32(dr["COLUMN_ID"]);
 
-						// Precision falls back to DEFAULT_LENGTH when DATA_PRECISION is null.
+						// Precision is left unset when DATA_PRECISION is null.
 						if (dr["DATA_PRECISION"] != DBNull.Value)
 							column.NumericPrecision = Convert.ToDecimal(dr["DATA_PRECISION"]);
-						else if (dr["DEFAULT_LENGTH"] != DBNull.Value)
-							column.NumericPrecision = Convert.ToDecimal(dr["DEFAULT_LENGTH"]);
 
 						if (dr["DATA_SCALE"] != DBNull.Value)
 						column.NumericScale = Convert.ToDecimal(dr["DATA_SCALE"]);
