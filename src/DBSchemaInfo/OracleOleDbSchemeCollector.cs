@@ -76,10 +76,10 @@ namespace Vision.DataAccess.DBSchemaInfo
 			{
 				string strDBName = String.Empty;
 				
-				// When the connection reports a database, this returns empty; the user id is read
+				// When the connection reports a database, that name is returned; the user id is read
 				// from the connection string only when Database is empty.
 				if (!string.IsNullOrEmpty(OleConnection.Database))
-					return strDBName;
+					return OleConnection.Database;
 				
 				// for Oracle database name can be read only from connection string
 				string[] a_strParameters = OleConnection.ConnectionString.Split(';');
