@@ -51,15 +51,22 @@ namespace Vision.DataAccess.DBSchemaInfo
 			// A null or empty string leaves every property at its default.
 			if(string.IsNullOrEmpty(a_strConnectionString)) return ;
 
-			// Splitting on both ';' and '=' yields alternating name and value entries, e.g. "Data
-			// Source=ora;User Id=scott" gives ["Data Source","ora","User Id","scott"], read in
+			// The parsed name and value entries are stored alternately, e.g. "Data
+			// Source=ora;User Id=scott" gives ["data source","ora","user id","scott"], read in
 			// pairs by stepping two at a time.
-			string[] arrayValueInConnectionString = a_strConnectionString.Split(new char[]{';','='});
-			// A trailing ';' or a value containing '=' or ';' breaks the pairing, and a name
-			// without a following value makes nIndex+1 run past the array.
+			System.Data.Common.DbConnectionStringBuilder connectionStringParser = new System.Data.Common.DbConnectionStringBuilder();
+			connectionStringParser.ConnectionString = a_strConnectionString;
+			string[] arrayValueInConnectionString = new string[connectionStringParser.Count * 2];
+			int nPair = 0;
+			foreach(string strKey in connectionStringParser.Keys)
+			{
+				arrayValueInConnectionString[nPair++] = strKey;
+				arrayValueInConnectionString[nPair++] = Convert.ToString(connectionStringParser[strKey]);
+			}
+			// Values containing '=' or ';' (quoted) keep their pairing.
 			for(int nIndex=0; nIndex<arrayValueInConnectionString.Length; nIndex=nIndex+2)
 			{
-			// Names are matched case-insensitively and trimmed; values are taken untrimmed, and
+			// Names are matched case-insensitively and trimmed; values are taken as parsed, and
 			// unknown names are ignored.
 			switch( arrayValueInConnectionString[nIndex].ToLower().Trim() ) 
 				{
