@@ -290,11 +290,13 @@ namespace Vision.DataAccess.DBSchemaInfo
 			}
 			else
 			{
-				// Removes this column from every constraint of the table, not only from primary
-				// keys. A constraint left with no columns is dropped, and index-- keeps the loop
+				// Removes this column from every primary key constraint of the table. A constraint
+				// left with no columns is dropped, and index-- keeps the loop
 				// from skipping the next entry.
 				for(int index = 0; index < Table.Constraints.Count; index++)
 				{
+					if(Table.Constraints[index].ConstraintType != SchemeConstraintType.PrimaryKey)
+						continue;
 					if(Table.Constraints[index].Columns.Contains(this))
 						Table.Constraints[index].Columns.Remove(this);
 					if(Table.Constraints[index].Columns.Count == 0)
