@@ -295,12 +295,12 @@ namespace Vision.DataAccess.DBSchemaInfo
 		}
 
 		/// <summary>
-		/// Values go through composite formatting, so a null value gives an empty cell and other
-		/// values use their ToString text.
+		/// Values are converted to text and HTML-encoded, so a null value gives an empty cell and
+		/// other values use their ToString text.
 		/// </summary>
 		private void AppendHtmlCell(StringBuilder a_sb, object a_value)
 		{
-			a_sb.AppendFormat("<td>{0}</td>\r\n", a_value);
+			a_sb.AppendFormat("<td>{0}</td>\r\n", System.Net.WebUtility.HtmlEncode(Convert.ToString(a_value)));
 		}
 
 		/// <summary>
