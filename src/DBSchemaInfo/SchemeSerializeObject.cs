@@ -111,10 +111,12 @@ namespace Vision.DataAccess.DBSchemaInfo
 			foreach (SchemeRelation relation in table.Relations)
 				if (relation.PKTable != table && !a_lstDependent.Contains(relation.PKTable))
 				{
-					// Inserting at the front puts the deepest referenced tables first, e.g. for C
-					// referencing B and B referencing A the list becomes A, B before C is added.
-					a_lstDependent.Insert(0, relation.PKTable);
+					// Each referenced table is moved to the end once its own references are collected,
+					// e.g. for C referencing B and B referencing A the list becomes A, B before C is added.
+					a_lstDependent.Add(relation.PKTable);
 					AddDependentTables(relation.PKTable, a_lstDependent);
+					a_lstDependent.Remove(relation.PKTable);
+					a_lstDependent.Add(relation.PKTable);
 				}
 		}
 		public void RemoveTable(SchemeTable a_table)
