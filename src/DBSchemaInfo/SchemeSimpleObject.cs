@@ -46,16 +46,17 @@ namespace Vision.DataAccess.DBSchemaInfo
         public override bool Equals(object obj)
         {
             // Equality rests only on Name, so objects of different kinds with the same name
-            // compare equal, and null throws instead of giving false.
-            Exceptions.ThrowIfNull(obj);
-            return Name == ((SchemeSimpleObject)obj).Name;
+            // compare equal; null or an object of an unrelated type gives false.
+            SchemeSimpleObject other = obj as SchemeSimpleObject;
+            if (other == null)
+                return false;
+            return Name == other.Name;
         }
 
         public override int GetHashCode()
         {
-            // The hash is object identity while Equals uses Name, so two equal objects can hash
-            // differently and hashed collections may not find them.
-            return base.GetHashCode();
+            // The hash rests on Name, as Equals does, so equal objects hash alike.
+            return Name == null ? 0 : Name.GetHashCode();
         }
 
     }
