@@ -175,7 +175,7 @@ namespace Vision.DataAccess.DBSchemaInfo
         /// IgnorePatternWhitespace makes the spaces inside the pattern count for nothing, so they
         /// only lay it out.
         /// </summary>
-        public static readonly Regex Sm_regexAdvancedNames = new Regex(@"^[ \[ "" ]? ( (sys(|ibm|tools|cat|proc|stat|fun|man)information_schema|pg_catalog|)   [ \] "" ]? \.  )|\.(advise_|\.explain_|\.?sp_.*;1|\.?dt_.*;1|\.?xp_.*;1)|system\.indexes"
+        public static readonly Regex Sm_regexAdvancedNames = new Regex(@"^[ \[ "" ]? ( (sys(|ibm|tools|cat|proc|stat|fun|man)|information_schema|pg_catalog|)   [ \] "" ]? \.  )|\.(advise_|\.explain_|\.?sp_.*;1|\.?dt_.*;1|\.?xp_.*;1)|system\.indexes"
            , RegexOptions.IgnoreCase | RegexOptions.ExplicitCapture | RegexOptions.Compiled
            | RegexOptions.IgnorePatternWhitespace | RegexOptions.CultureInvariant);
         /// <summary>
@@ -257,8 +257,9 @@ namespace Vision.DataAccess.DBSchemaInfo
             //ostatnia kolumna, to usuwam teø ograniczenie z tabel
             foreach (SchemeRelation relation in a_column.Table.Relations)
             {
-                // Every relation of the table is removed from the other table it links to, even
-                // relations that do not use the removed column.
+                // Only relations that use the removed column are removed from the other table it
+                // links to.
+                if (!relation.PKColumns.Contains(a_column) && !relation.FKColumns.Contains(a_column)) continue;
                 if (relation.PKTable != null && relation.PKTable != a_column.Table)
                 {
                     //relacja nie musi nale¿eÊ do this, caøa stworzona relacja moøe mieÊ
