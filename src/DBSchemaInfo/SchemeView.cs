@@ -72,10 +72,16 @@ namespace Vision.DataAccess.DBSchemaInfo
                     m_strCode = String.Empty;
                     // CodeLines is read on every pass and compared to the length each time, so a
                     // handler that has not loaded the text yet is called again for each line; the
-                    // text is cached after the first build.
+                    // text is cached once the lines have been loaded.
                     for (int nIdx = 0; nIdx < CodeLines.Length; nIdx++)
                     {
                         m_strCode += CodeLines[nIdx];
+                    }
+
+                    if (m_arrCodeLines == null)
+                    {
+                        m_strCode = null;
+                        return String.Empty;
                     }
                 }
 
