@@ -35,10 +35,16 @@ namespace Vision.DataAccess.DBSchemaInfo
         {
             if (!string.IsNullOrEmpty(a_strConnectionString))
             {
-                // Splitting on both ';' and '=' gives alternating key/value parts. A value
-                // containing '=' or ';', or a trailing ';', shifts the pairs or leaves a key
-                // without a value.
-                string[] parts = a_strConnectionString.Split(';', '=');
+                // Each ';'-separated entry is split at its first '=' into alternating key/value
+                // parts. A value containing ';' still splits its entry in two.
+                string[] segments = a_strConnectionString.Split(';');
+                string[] parts = new string[segments.Length * 2];
+                for (int j = 0; j < segments.Length; j++)
+                {
+                    int eq = segments[j].IndexOf('=');
+                    parts[2 * j] = eq < 0 ? segments[j] : segments[j].Substring(0, eq);
+                    parts[2 * j + 1] = eq < 0 ? string.Empty : segments[j].Substring(eq + 1);
+                }
                 for (int i = 0; i < parts.Length; i += 2)
                 {
                     switch (parts[i].ToLower().Trim())
