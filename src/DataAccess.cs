@@ -1439,7 +1439,13 @@ namespace Vision.DataAccess
             DataTable dt = GetEntityRow(a_entitySerialized).Table;
             // Renaming the table changes the entity's own table name, not a copy.
             dt.TableName = GetTableName();
-            dt.DataSet.WriteXmlSchema(sw);
+            DataSet dataSet = dt.DataSet;
+            if (dataSet == null)
+            {
+                dataSet = new DataSet();
+                dataSet.Tables.Add(dt);
+            }
+            dataSet.WriteXmlSchema(sw);
             return sw.ToString();
         }
 
