@@ -93,7 +93,8 @@ namespace Vision.DataAccess.DbExceptionClassifiers
 
             // Takes the first two characters, or fewer if the state is shorter, e.g. "42S02" gives
             // "42".
-            Sm_strClassExc = su.str.SafeSubstring(a_strSQLState, 0, 2);
+            string strClassExc = su.str.SafeSubstring(a_strSQLState, 0, 2);
+            Sm_strClassExc = strClassExc;
 
             if (Sm_hshSqlStateCode2Classifier.ContainsKey(a_strSQLState))
             {
@@ -101,9 +102,9 @@ namespace Vision.DataAccess.DbExceptionClassifiers
                 // Math.Max.
                 return Convert.ToInt32((DbExceptionClass)Sm_hshSqlStateCode2Classifier[a_strSQLState]);
             }
-            else if (Sm_hshSqlStateClass2Classifier.ContainsKey(Sm_strClassExc))
+            else if (Sm_hshSqlStateClass2Classifier.ContainsKey(strClassExc))
             {
-                return Convert.ToInt32((DbExceptionClass)Sm_hshSqlStateClass2Classifier[Sm_strClassExc]);
+                return Convert.ToInt32((DbExceptionClass)Sm_hshSqlStateClass2Classifier[strClassExc]);
             }
 
             // Unknown codes and classes give OTHER_ERROR's numeric value, not zero.
