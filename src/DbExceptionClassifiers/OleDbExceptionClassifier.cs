@@ -10,11 +10,6 @@ namespace Vision.DataAccess.DbExceptionClassifiers
     /// </summary>
     public class OleDbExceptionClassifier : IDbExceptionClassifier
     {
-        /// <summary>
-        /// Static scratch field shared by every use of this class.
-        /// </summary>
-        private static string Sm_strClassExc = string.Empty;
-
         internal static readonly IDbExceptionClassifier Instance = new OleDbExceptionClassifier();
 
         /// <summary>
@@ -95,15 +90,15 @@ namespace Vision.DataAccess.DbExceptionClassifiers
         private int ClassifySQLState(string strSQLState)
         {
             // States shorter than two characters are used whole, e.g. "" stays "".
-            Sm_strClassExc = strSQLState.Length >= 2 ? strSQLState.Substring(0, 2) : strSQLState;
+            string strClassExc = strSQLState.Length >= 2 ? strSQLState.Substring(0, 2) : strSQLState;
 
             if (Sm_hshSQLStateClassifier.ContainsKey(strSQLState))
             {
                 return Convert.ToInt32((DbExceptionClass)Sm_hshSQLStateClassifier[strSQLState]);
             }
-            else if (Sm_hshClassSQLStateClassifier.ContainsKey(Sm_strClassExc))
+            else if (Sm_hshClassSQLStateClassifier.ContainsKey(strClassExc))
             {
-                return Convert.ToInt32((DbExceptionClass)Sm_hshClassSQLStateClassifier[Sm_strClassExc]);
+                return Convert.ToInt32((DbExceptionClass)Sm_hshClassSQLStateClassifier[strClassExc]);
             }
 
             return 0;
