@@ -148,7 +148,7 @@ namespace Vision.DataAccess
 
         public override string GetCurrentTime()
         {
-            return "SELECT cast('Now' as date) FROM rdb$database";
+            return "SELECT cast('Now' as timestamp) FROM rdb$database";
         }
 
         public override string GetLastId()
