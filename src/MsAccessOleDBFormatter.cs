@@ -34,7 +34,7 @@ namespace Vision.DataAccess
                 DateTime dt = (DateTime)a_oValue;
                 // Example: 2024-03-05 14:07:09 becomes CDate('2024-03-05 14:07:09'); milliseconds
                 // are dropped.
-                return string.Format("CDate('{0}')", dt.ToString("yyyy-MM-dd HH:mm:ss"));
+                return string.Format("CDate('{0}')", dt.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
             }
             else
                 return base.FormatValue(a_oValue);
