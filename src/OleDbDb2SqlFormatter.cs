@@ -256,7 +256,15 @@ namespace Vision.DataAccess
                 System.Collections.IDictionaryEnumerator enumParams = m_htParameters.GetEnumerator();
                 while (enumParams.MoveNext())
                 {
-                    ((IDataParameter)a_dbCommand.Parameters[((string)enumParams.Key).TrimStart(new char[] { '@' })]).Value = enumParams.Value;
+                    string strName = ((string)enumParams.Key).TrimStart(new char[] { '@' });
+                    ((IDataParameter)a_dbCommand.Parameters[strName]).Value = enumParams.Value;
+                    foreach (IDataParameter dpParam in a_dbCommand.Parameters)
+                    {
+                        if (dpParam.ParameterName == strName)
+                        {
+                            dpParam.Value = enumParams.Value;
+                        }
+                    }
                 }
             }
             finally
