@@ -86,7 +86,7 @@ namespace Vision.DataAccess
             using (IDbCommand dbComm = GetDBCommand())
             {
                 dbComm.CommandText = string.Format("select syscolumns.name, systypes.name " +
-                                                "from sysobjects, syscolumns left join systypes on syscolumns.xtype = systypes.xtype " +
+                                                "from sysobjects, syscolumns left join systypes on syscolumns.xusertype = systypes.xusertype " +
                                                 "where sysobjects.type='U' and sysobjects.name = @tableName "+
                                                 "and syscolumns.id = sysobjects.id");
                 dbComm.Parameters.Add(GetDBParameter("@tableName", a_strTableName));
