@@ -821,19 +821,17 @@ namespace Vision.DataAccess
 
     static private void ValidateSqlInjectionKeyword(string a_strOrderField, string a_strKeyword)
     {
-      // Only the first occurrence of the keyword is located, case-insensitively.
+      // Every occurrence of the keyword is located, case-insensitively.
       int nIdx = a_strOrderField.IndexOf(a_strKeyword, StringComparison.InvariantCultureIgnoreCase);
-      if (nIdx >= 0)
+      while (nIdx >= 0)
       {
         // A keyword glued to letters is treated as part of an identifier, e.g. "OFFSET" or
         // "RESETDATE" pass for SET. Digits and underscores are not letters, so "X_SET" or "SET1"
         // throw.
-        if (nIdx > 0 && char.IsLetter(a_strOrderField[nIdx - 1]))
-          return;
         int nIdx2 = nIdx + a_strKeyword.Length;
-        if (nIdx2 < a_strOrderField.Length && char.IsLetter(a_strOrderField[nIdx2]))
-          return;
-        throw new DataAccessException(Resources.WalidacjaBezpieczenstwaPolS + a_strOrderField);
+        if (!(nIdx > 0 && char.IsLetter(a_strOrderField[nIdx - 1])) && !(nIdx2 < a_strOrderField.Length && char.IsLetter(a_strOrderField[nIdx2])))
+          throw new DataAccessException(Resources.WalidacjaBezpieczenstwaPolS + a_strOrderField);
+        nIdx = a_strOrderField.IndexOf(a_strKeyword, nIdx + 1, StringComparison.InvariantCultureIgnoreCase);
       }
     }
 
@@ -1040,6 +1038,9 @@ namespace Vision.DataAccess
       string strQuery = string.Empty;
       switch (a_SelectType)
       {
+        case SELECT_TYPE.NORMAL:
+          strQuery = ReturnSelectQuery();
+          break;
         case SELECT_TYPE.DISTINCT:
           strQuery = ReturnSelectQuery();
           // Wrapping as a derived table "T" applies DISTINCT over every column the inner select
