@@ -60,7 +60,7 @@ namespace Vision.DataAccess
 			{
 				// If no ORDER BY was carried over, the sort field starts a new clause; otherwise
 				// it is appended after a comma.
-				bool bPZSort = strInnerOrder.IndexOf("ORDER") > -1;
+				bool bPZSort = strInnerOrder.IndexOf("ORDER", StringComparison.OrdinalIgnoreCase) > -1;
 
 				res.AppendFormat("{0} A.{1} {2}", bPZSort ? " ORDER BY" : " , ", FormatSortField(a_strSortByField), FormatSortDirection(a_strSortBy));
 			}
@@ -185,7 +185,7 @@ namespace Vision.DataAccess
 				sbCmd.Append(sbWhere.ToString());
 				// The ORDER BY tail of the inner command is returned so the caller can re-apply it
 				// on the outer alias A.
-				a_strInnerOrder = strCmd.Substring(nIndex);
+				a_strInnerOrder = nIndex >= 0 ? strCmd.Substring(nIndex) : "";
 			}
 
 			return sbCmd.ToString();
