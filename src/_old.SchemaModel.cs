@@ -619,19 +619,21 @@ namespace Vision.DataAccess
 
 		public void RemoveCondition (Condition a_oCond)
 		{
-			// Throws NullReferenceException if no restriction has ever been added, because
-			// m_arlRestricts is created lazily.
-			m_arlRestricts.Remove (a_oCond);
+			// m_arlRestricts is created lazily; the condition may also sit in a subschema.
+			if (m_arlRestricts != null) m_arlRestricts.Remove (a_oCond);
+			if (m_hstSubSchema != null)
+				foreach (SchemaModel sub in m_hstSubSchema.Values) sub.RemoveCondition (a_oCond);
 		}
 
 		public bool FieldInSchema (string a_strFieldName)
 		{ 
-			// Aliased fields are stored as DictionaryEntry, so the foreach cast throws
-			// InvalidCastException once any alias has been added.
+			// Aliased fields are stored as DictionaryEntry; their field is taken from the entry
+			// key.
 			if (m_arlFields != null)
 			{
-				foreach (VDBField field in m_arlFields)
+				foreach (object entry in m_arlFields)
 				{ 
+					VDBField field = (entry is DictionaryEntry)? (VDBField)((DictionaryEntry)entry).Key : (VDBField)entry;
 					if (field.Name.CompareTo(a_strFieldName) == 0) return true;
 				}
 			}
@@ -722,6 +724,7 @@ namespace Vision.DataAccess
 				// The root level uses the table name as its alias; joined levels use the join
 				// alias built from the relation name.
 				string strCurrAlias = (su.isempty.IsEmpty(a_strTableAlias))? a_oModel.m_dbTable.TableName:a_strTableAlias;
+				bool bFillingSchemaStart = m_bFillingSchemaStart;
 				if (a_oModel.m_arlRestricts != null)
 				{
 					foreach (Condition cond in a_oModel.m_arlRestricts)
@@ -804,7 +807,7 @@ namespace Vision.DataAccess
 				{
 					if (a_oModel.m_arlFields != null)
 					{
-						if (!a_oModel.DBTable.IsCached || !m_bUseCache || m_bFillingSchemaStart) 
+						if (!a_oModel.DBTable.IsCached || !m_bUseCache || bFillingSchemaStart) 
 						{
 							foreach (object a_oEntry in a_oModel.m_arlFields)
 							{
