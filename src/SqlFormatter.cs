@@ -2219,11 +2219,11 @@ namespace Vision.DataAccess
         a_dataParameter.DbType == DbType.Guid || a_dataParameter.DbType == DbType.DateTimeOffset)
         return "'" + System.Convert.ToString(itemValue, System.Globalization.CultureInfo.InvariantCulture) + "'";
       else if (a_dataParameter.DbType == DbType.DateTime || a_dataParameter.DbType == DbType.DateTime2)
-        return "'" + ((DateTime)itemValue).ToString("yyyy-MM-dd HH:mm:ss.fff") + "'";
+        return "'" + ((DateTime)itemValue).ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture) + "'";
       else if (a_dataParameter.DbType == DbType.Date)
-        return "'" + ((DateTime)itemValue).ToString("yyyy-MM-dd") + "'";
+        return "'" + ((DateTime)itemValue).ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) + "'";
       else if (a_dataParameter.DbType == DbType.Time)
-        return "'" + ((DateTime)itemValue).ToString("HH:mm:ss") + "'";
+        return "'" + ((DateTime)itemValue).ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "'";
       else if (itemValue is DBNull)
         return "(NULL)";
       else
