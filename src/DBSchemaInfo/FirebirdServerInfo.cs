@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 using FirebirdSql.Data.FirebirdClient;
 using Vision.DataAccess.Properties;
@@ -37,8 +38,8 @@ namespace Vision.DataAccess.DBSchemaInfo
         }
 
         /// <summary>
-        /// Splits on both ';' and '=', so keys and values alternate; a value containing '=' or a
-        /// trailing ';' shifts the pairs, and an odd count makes i + 1 out of range.
+        /// Each ';'-separated entry is split at its first '=' only, so keys and values alternate
+        /// and a value may hold '='.
         /// </summary>
         public FirebirdServerInfo(string a_strConnectionString)
         {
@@ -46,7 +47,7 @@ namespace Vision.DataAccess.DBSchemaInfo
             {
                 return;
             }
-            var l_coll = a_strConnectionString.Split(new[] { ';', '=' });
+            var l_coll = a_strConnectionString.Split(';').SelectMany(l_entry => l_entry.Split(new[] { '=' }, 2).Concat(new[] { string.Empty }).Take(2)).ToArray();
             for (int i = 0; i < l_coll.Length; i += 2)
             {
                 // Keys match case-insensitively after trimming, but values are kept untrimmed.
