@@ -121,6 +121,20 @@ namespace Vision.DataAccess.Tests
             SchemeRelation rel = orders.Relations.Cast<SchemeRelation>().Single();
             Assert.Equal("CUSTOMER", rel.PKTableName);
             Assert.Equal(new[] { "OR_CUSTOMER_ID" }, rel.FKColumnNames.ToArray());
+
+            // A column of a type the collector does not name (BOOLEAN) is read as unknown.
+            ClientParams cp = m_db.NewClientParams();
+            DataAccessCommon dac = new DataAccessCommon(cp);
+            dac.ExecuteCommand("CREATE TABLE FLAG (FL_ON BOOLEAN)");
+            try
+            {
+                Assert.Equal("unknown", DBObjects.GetDbFactory(cp).SchemeInfoSource.GetTable("FLAG").Columns["FL_ON"].DataTypeName);
+            }
+            finally
+            {
+                dac.ExecuteCommand("DROP TABLE FLAG");
+                DBObjects.ShutConnection(cp, null);
+            }
         }
 
         [Fact]

@@ -9,7 +9,7 @@ using DataSourceTypes = Vision.DataAccess.ClientParams.DataSourceTypes;
 namespace Vision.DataAccess.Tests
 {
     /// <summary>
-    /// Jobs 10-12 and 25, whose servers or assemblies are not here: what runs before the server,
+    /// Jobs 10-12, 25 and the server info of job 15, whose servers or assemblies are not here: what runs before the server,
     /// and the provider's or loader's own error where it is reached (SQL Server on a closed port);
     /// DBObjectLock also on Firebird, against the fixture's lock procedures.
     /// </summary>
@@ -95,6 +95,17 @@ namespace Vision.DataAccess.Tests
                 AsmDeployer deployer = new AsmDeployer(typeof(FollowedJobsTests).Assembly.Location, conn);
                 Assert.Throws<SqlException>(() => deployer.Deploy("dbo", PERMISSION.SAFE));
             }
+        }
+
+        [Theory]
+        [InlineData(DataSourceTypes.SqlServer, "Data Source=srv;Initial Catalog=vda;User ID=vda;Password=p=1")]
+        [InlineData(DataSourceTypes.Oracle, "Data Source=srv;User Id=vda;Password=p=1")]
+        [InlineData(DataSourceTypes.Firebird, "DataSource=srv;Database=vda;User ID=vda;Password=p=1")]
+        public void ServerInfoReadsAValueThatHoldsAnEqualsSign(DataSourceTypes a_eType, string a_strConnect)
+        {
+            DBClassFactory factory = DBObjects.CreateDBFactory(new ClientParams(a_eType, a_strConnect));
+            Assert.Equal("srv", factory.ServerDbInfo.Name);
+            Assert.Equal("p=1", factory.ServerDbInfo.Password);
         }
 
         [Theory]

@@ -211,6 +211,27 @@ namespace Vision.DataAccess.Tests
             Assert.DoesNotContain("[]", sql); // the tables have no schema, so none is named
         }
 
+        [Fact]
+        public void CreateScriptPutsEveryTableAfterTheTablesItReferences()
+        {
+            SchemeTable a = new SchemeTable { Name = "A", Schema = "" }, b = new SchemeTable { Name = "B", Schema = "" }, c = new SchemeTable { Name = "C", Schema = "" };
+            foreach (SchemeTable table in new[] { a, b, c })
+                table.AddColumn(new SchemeColumn { Name = table.Name + "_ID", DataTypeName = "int", PrimaryKey = true });
+            // C references A and then B, and B references A as well.
+            foreach (SchemeTable[] pair in new[] { new[] { c, a }, new[] { c, b }, new[] { b, a } })
+            {
+                SchemeRelation relation = new SchemeRelation { PKTable = pair[1], FKTable = pair[0] };
+                relation.PKColumns.Add(pair[1].Columns[0]);
+                relation.FKColumns.Add(pair[0].Columns[0]);
+                pair[0].Relations.Add(relation);
+            }
+
+            string sql = Flat(Generator(ClientParams.DataSourceTypes.SqlServer).GenerateSchemeSql(new[] { c }));
+
+            int nA = sql.IndexOf("CREATE TABLE [A]"), nB = sql.IndexOf("CREATE TABLE [B]"), nC = sql.IndexOf("CREATE TABLE [C]");
+            Assert.True(nA >= 0 && nA < nB && nB < nC, sql);
+        }
+
         [Theory]
         [InlineData(ClientParams.DataSourceTypes.SqlServer, "")]
         [InlineData(ClientParams.DataSourceTypes.Oracle, ";")]
@@ -255,6 +276,7 @@ namespace Vision.DataAccess.Tests
             SchemeSerializeObject snapshot = ReadSnapshot();
             SchemeTable customer = snapshot.Tables["CUSTOMER"];
             customer.Columns["CU_ID"].SetPrimaryKeyValue(true);
+            customer.Columns["CU_CITY"].Comment = "Miasto <kraj> & region";
             string strRelation = customer.Relations.Single().Name;
 
             string html = Flat(new SchemeHtmlGenerator().GenerateSchemeHtml(snapshot));
@@ -263,6 +285,7 @@ namespace Vision.DataAccess.Tests
             Assert.Contains("<h2>CUSTOMER_CITY</h2>", html);
             Assert.Contains("<table id=\"cols_CUSTOMER\" class=\"tableColumns\">", html);
             Assert.Contains("<tr> <td>CU_NAME</td> <td></td> <td>varchar</td> <td>Nie</td> <td>50</td>", html);
+            Assert.Contains("<td>Miasto &lt;kraj&gt; &amp; region</td>", html);
             Assert.Contains("<tr> <td>IX_CUSTOMER_CITY</td> <td>CU_CITY</td>", html);
             Assert.Contains("<tr> <td>PK_CU_ID</td> <td>CU_ID</td> <td>PrimaryKey</td>", html);
             Assert.Matches("<table id=\"rels_ORDERS\" [^>]*>.*?<tr> <td>" + strRelation + "</td> .*? <td>CU_ID</td> <td>OR_CUSTOMER_ID</td>", html);

@@ -74,6 +74,20 @@ namespace Vision.DataAccess.Tests
                 fmt.ReturnSelectQuery());
         }
 
+        [Fact]
+        public void SchemaModelFindsAliasedFieldsAndDropsARemovedConditionOfAJoinedTable()
+        {
+            OrderTable t = new OrderTable();
+            SchemaModel model = new SchemaModel(t);
+            model.AddField(t.Amount, "SUMA");
+            Assert.True(model.FieldInSchema(t.Amount.Name));
+            model.AddField(t.Customer.Name);
+            model.RemoveCondition(model.Restrict(t.Customer.City, "Kraków"));
+            SqlFormatter fmt = Formatter(DataSourceTypes.SqlServer);
+            model.FillSqlFormatter(fmt, true);
+            Assert.DoesNotContain("CU_CITY", fmt.ReturnSelectQuery());
+        }
+
         [Theory]
         [InlineData(DataSourceTypes.SqlServer, "", 0, "SELECT TOP 20 CU_ID, CU_NAME FROM CUSTOMER WHERE CU_CITY = 'X' ORDER BY CU_NAME DESC, CU_ID")]
         [InlineData(DataSourceTypes.SqlServer, Cm_strWith, 0, Cm_strWith + "SELECT TOP 20 CU_ID, CU_NAME FROM CUSTOMER WHERE CU_CITY = 'X' ORDER BY CU_NAME DESC, CU_ID")]
@@ -90,6 +104,15 @@ namespace Vision.DataAccess.Tests
         {
             Assert.Equal(a_strExpected,
                 Formatter(a_eType).ReturnSelectPagedQuery(a_strWith + Cm_strPageCmd + " ORDER BY CU_NAME DESC", a_nBegin, 20, "CU_ID", null));
+        }
+
+        [Fact]
+        public void LaterPageOfACommandWithoutOrderNeedsNoOrderWhenTheKeyIsNotAttached()
+        {
+            Assert.Equal("SELECT A.* FROM (SELECT TOP 20 CU_ID, CU_NAME FROM CUSTOMER WHERE CU_CITY = 'X')A "
+                + "LEFT JOIN (SELECT TOP 10 CU_ID, CU_NAME FROM CUSTOMER WHERE CU_CITY = 'X')B ON A.CU_ID = B.CU_ID WHERE B.CU_ID IS NULL",
+                Formatter(DataSourceTypes.SqlServer).ReturnSelectPagedQuery(Cm_strPageCmd, 10, 20, "CU_ID",
+                    new AdditionalParameters { DontAttachPrimaryKeyToOrderBy = true }));
         }
 
         [Fact]

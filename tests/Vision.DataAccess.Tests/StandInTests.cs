@@ -58,6 +58,8 @@ namespace Vision.DataAccess.Tests
         {
             DBConnString hint = new DBConnString(true, "SourceType");
             Assert.Null(hint.CheckBasic(new Settings(FirebirdDatabase.ConnectionString, "Firebird"), Sm_pdConnection));
+            // The same hint reads its setting anew, so a changed source type is the one checked.
+            Assert.Contains("(SqlServer) : ", hint.CheckBasic(new Settings(SqlFormatterTests.Cm_strSqlServer, "SqlServer"), Sm_pdConnection).Message);
 
             SettingCheckResult wrongDb = new DBConnString(false, "SourceType").CheckBasic(
                 new Settings(FirebirdDatabase.ConnectionString.Replace("test.fdb", "none.fdb"), ClientParams.DataSourceTypes.Firebird),
