@@ -371,13 +371,13 @@ namespace Vision.DataAccess.DBSchema
 		#endregion
 		/// <summary>
 		/// Equality rests on Name alone, so columns from different tables or databases are equal
-		/// when names match. Array.IndexOf in the comparison code depends on this. A null argument
-		/// throws.
+		/// when names match. Array.IndexOf in the comparison code depends on this. Null or another
+		/// type gives false.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
-			if (obj == null)
-				throw new ArgumentNullException();
+			if (!(obj is OleDBSchemaColumn))
+				return false;
 			if(this.Name != ((OleDBSchemaColumn)obj).Name)
 				return false;
 			return true;
@@ -385,7 +385,7 @@ namespace Vision.DataAccess.DBSchema
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return Name == null ? 0 : Name.GetHashCode();
 		}
 
 		/// <summary>

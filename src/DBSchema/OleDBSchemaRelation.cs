@@ -171,12 +171,12 @@ namespace Vision.DataAccess.DBSchema
 		#endregion
 
 		/// <summary>
-		/// Equality rests on the relation name only. A null argument throws.
+		/// Equality rests on the relation name only; null or another type gives false.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
-			if (obj == null)
-				throw new ArgumentNullException();
+			if (!(obj is OleDBSchemaRelation))
+				return false;
 			if(this.Name != ((OleDBSchemaRelation)obj).Name)
 				return false;
 			return true;
@@ -184,7 +184,7 @@ namespace Vision.DataAccess.DBSchema
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return Name == null ? 0 : Name.GetHashCode();
 		}
 
 		/// <summary>

@@ -669,16 +669,15 @@ namespace Vision.DataAccess.DBSchema
 		/// </summary>
 		public override bool Equals(object obj)
 		{
-			if (obj==null) throw new ArgumentNullException();
+			if (!(obj is OleDBSchemaTable)) return false;
 			if (Name != ((OleDBSchemaTable)obj).Name) return false;
 			return true;
 		}
 
 		public override int GetHashCode()
 		{
-			// The hash stays reference-based while Equals is name-based, so two equal tables may
-			// hash differently; hashed lookups by value do not work.
-			return base.GetHashCode ();
+			// The hash rests on Name, as Equals does, so equal tables hash alike.
+			return Name == null ? 0 : Name.GetHashCode();
 		}
 
 		public override string ToString()
