@@ -86,9 +86,15 @@ namespace Vision.DataAccess.DBSchemaInfo
                 if (a_strCode == null)
                 {
                     // Lines are joined with no separator, so they must already end with their own
-                    // line breaks; the result is cached for good, and later changes to CodeLines
-                    // do not reach Code.
+                    // line breaks; the result is cached once the lines have been loaded, and later
+                    // changes to CodeLines do not reach Code.
                     a_strCode = String.Join(String.Empty, CodeLines);
+
+                    if (m_arrCodeLines == null)
+                    {
+                        a_strCode = null;
+                        return String.Empty;
+                    }
                 }
 
                 return a_strCode;
