@@ -135,6 +135,7 @@ namespace Vision.DataAccess.Tests
             fmt.AddTable("CUSTOMER");
             fmt.AddField("CU_NAME");
             Assert.Equal("SELECT CU_NAME FROM CUSTOMER  ORDER BY CU_OFFSET DESC", fmt.ReturnSelectQuery());
+            Assert.Equal("SELECT CU_NAME FROM CUSTOMER  ORDER BY CU_OFFSET DESC", fmt.ReturnSelectQuery(SqlFormatter.SELECT_TYPE.NORMAL));
         }
 
         [Fact]
