@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Text;
 using FirebirdSql.Data.FirebirdClient;
 using Vision.DataAccess.Properties;
@@ -47,7 +46,7 @@ namespace Vision.DataAccess.DBSchemaInfo
             {
                 return;
             }
-            var l_coll = a_strConnectionString.Split(';').SelectMany(l_entry => l_entry.Split(new[] { '=' }, 2).Concat(new[] { string.Empty }).Take(2)).ToArray();
+            var l_coll = SplitConnectionString(a_strConnectionString);
             for (int i = 0; i < l_coll.Length; i += 2)
             {
                 // Keys match case-insensitively after trimming, but values are kept untrimmed.

@@ -170,6 +170,24 @@ namespace Vision.DataAccess.DBSchemaInfo
             } private int m_nConnectTimeout = -1;
 
         /// <summary>
+        /// Names and values of a connection string, alternately: each ';'-separated entry is split
+        /// at its first '=', so a value may hold '=' (but not ';'); an entry without '=' gets an
+        /// empty value.
+        /// </summary>
+        protected static string[] SplitConnectionString(string a_strConnectionString)
+        {
+            string[] arrEntries = a_strConnectionString.Split(';');
+            string[] arrParts = new string[arrEntries.Length * 2];
+            for (int nIdx = 0; nIdx < arrEntries.Length; nIdx++)
+            {
+                int nEq = arrEntries[nIdx].IndexOf('=');
+                arrParts[2 * nIdx] = nEq < 0 ? arrEntries[nIdx] : arrEntries[nIdx].Substring(0, nEq);
+                arrParts[2 * nIdx + 1] = nEq < 0 ? string.Empty : arrEntries[nIdx].Substring(nEq + 1);
+            }
+            return arrParts;
+        }
+
+        /// <summary>
         /// /Metoda przyjmuje nazwę serwera bazy danych i zwraca
 		/// /collections<String> w którym znajdą się wszystkie bazy danych
 		/// /zlokalizowane na tym serwerze.

@@ -35,16 +35,8 @@ namespace Vision.DataAccess.DBSchemaInfo
         {
             if (!string.IsNullOrEmpty(a_strConnectionString))
             {
-                // Each ';'-separated entry is split at its first '=' into alternating key/value
-                // parts. A value containing ';' still splits its entry in two.
-                string[] segments = a_strConnectionString.Split(';');
-                string[] parts = new string[segments.Length * 2];
-                for (int j = 0; j < segments.Length; j++)
-                {
-                    int eq = segments[j].IndexOf('=');
-                    parts[2 * j] = eq < 0 ? segments[j] : segments[j].Substring(0, eq);
-                    parts[2 * j + 1] = eq < 0 ? string.Empty : segments[j].Substring(eq + 1);
-                }
+                // Alternating key/value parts; a value containing ';' still splits its entry in two.
+                string[] parts = SplitConnectionString(a_strConnectionString);
                 for (int i = 0; i < parts.Length; i += 2)
                 {
                     switch (parts[i].ToLower().Trim())
