@@ -51,41 +51,33 @@ namespace Vision.DataAccess.DBSchemaInfo
 			// A null or empty string leaves every property at its default.
 			if(string.IsNullOrEmpty(a_strConnectionString)) return ;
 
-			// The parsed name and value entries are stored alternately, e.g. "Data
-			// Source=ora;User Id=scott" gives ["data source","ora","user id","scott"], read in
-			// pairs by stepping two at a time.
+			// The builder parses names and values, so values containing '=' or ';' (quoted) stay
+			// whole, e.g. "Data Source=ora;Password='a;b'" gives the password a;b.
 			System.Data.Common.DbConnectionStringBuilder connectionStringParser = new System.Data.Common.DbConnectionStringBuilder();
 			connectionStringParser.ConnectionString = a_strConnectionString;
-			string[] arrayValueInConnectionString = new string[connectionStringParser.Count * 2];
-			int nPair = 0;
 			foreach(string strKey in connectionStringParser.Keys)
 			{
-				arrayValueInConnectionString[nPair++] = strKey;
-				arrayValueInConnectionString[nPair++] = Convert.ToString(connectionStringParser[strKey]);
-			}
-			// Values containing '=' or ';' (quoted) keep their pairing.
-			for(int nIndex=0; nIndex<arrayValueInConnectionString.Length; nIndex=nIndex+2)
-			{
+			string strValue = Convert.ToString(connectionStringParser[strKey]);
 			// Names are matched case-insensitively and trimmed; values are taken as parsed, and
 			// unknown names are ignored.
-			switch( arrayValueInConnectionString[nIndex].ToLower().Trim() ) 
+			switch( strKey.ToLower().Trim() ) 
 				{
 					case "data source": 
 					case "server": 
-						Name = arrayValueInConnectionString[nIndex+1];
+						Name = strValue;
 						break;
 					case "userid": case "user id": case "uid":
-						User = arrayValueInConnectionString[nIndex+1];
+						User = strValue;
 						break;
 					case "pwd": case "password":
-						Password = arrayValueInConnectionString[nIndex+1];
+						Password = strValue;
 						break;
 					// The misspelt key is accepted alongside the correct one.
 					case "integerated security": // Windows authorization
 					case "integrated security":
 						// Only the value "sspi", in any case, turns Windows authorization on; any
 						// other value turns it off.
-						WindowsAuthorization = ( ( arrayValueInConnectionString[nIndex+1].ToLower() ) == "sspi");
+						WindowsAuthorization = ( ( strValue.ToLower() ) == "sspi");
 						break;
 				}
 			}
