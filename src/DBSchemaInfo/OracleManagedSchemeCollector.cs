@@ -302,9 +302,14 @@ namespace Vision.DataAccess.DBSchemaInfo
 					indx.IsUnique = Convert.ToString(dr["UNIQUENESS"]) == "UNIQUE";
 					a_schemeTable.Indexes.Add(indx);
 				}
-				// Indexes rows name no columns; IndexColumns restricted by index owner, index name,
-				// table owner and table name gives them.
-				foreach (DataRow drColumn in m_DbConnection.GetSchema("IndexColumns", new String[] {Convert.ToString(dr["OWNER"]), strIndexName, a_schemeTable.Schema, a_schemeTable.Name}).Rows)
+			}
+
+			// Indexes rows name no columns; IndexColumns of the table (restricted by table owner and
+			// name) gives them, one row per column of each index.
+			foreach (DataRow drColumn in m_DbConnection.GetSchema("IndexColumns", new String[] {null, null, a_schemeTable.Schema, a_schemeTable.Name}).Rows)
+			{
+				SchemeIndex indx = a_schemeTable.Indexes[Convert.ToString(drColumn["INDEX_NAME"])];
+				if (indx != null)
 					indx.Columns.Add(a_schemeTable.Columns[Convert.ToString(drColumn["COLUMN_NAME"])]);
 			}
 		}
