@@ -370,9 +370,17 @@ namespace Vision.DataAccess.DBSchemaInfo
 			}
 
 			// Every drop statement below is inserted at the front of the buffer. Blocks built
-			// later therefore appear earlier in the script: table drops come first, then primary
-			// keys, foreign keys and indexes. Within each block the table order is reversed, so
+			// later therefore appear earlier in the script: foreign keys come first, then primary
+			// keys, indexes and the tables last. Within each block the table order is reversed, so
 			// dependent tables are dropped before the tables they reference.
+			if (this.GenerateDropTables)
+			{
+				foreach (SchemeTable schemeTable in sortedTables)
+				{
+					sb.Insert(0, GenerateDropTable(schemeTable) + System.Environment.NewLine);
+				}
+			}
+
 			if (this.GenerateDropIndexes)
 			{
 				foreach (SchemeTable schemeTable in sortedTables)
@@ -384,18 +392,6 @@ namespace Vision.DataAccess.DBSchemaInfo
 						{
 							sb.Insert(0, sql + System.Environment.NewLine);
 						}
-					}
-				}
-			}
-
-			if (this.GenerateDropForeignKeys)
-			{
-				foreach (SchemeTable schemeTable in sortedTables)
-				{
-					string sql = GenerateDropTableForeignKeys(schemeTable);
-					if (!string.IsNullOrEmpty(sql))
-					{
-						sb.Insert(0, sql + System.Environment.NewLine);
 					}
 				}
 			}
@@ -412,11 +408,15 @@ namespace Vision.DataAccess.DBSchemaInfo
 				}
 			}
 
-			if (this.GenerateDropTables)
+			if (this.GenerateDropForeignKeys)
 			{
 				foreach (SchemeTable schemeTable in sortedTables)
 				{
-					sb.Insert(0, GenerateDropTable(schemeTable) + System.Environment.NewLine);
+					string sql = GenerateDropTableForeignKeys(schemeTable);
+					if (!string.IsNullOrEmpty(sql))
+					{
+						sb.Insert(0, sql + System.Environment.NewLine);
+					}
 				}
 			}
 

@@ -212,7 +212,7 @@ namespace Vision.DataAccess.Tests
         }
 
         [Fact]
-        public void CreateScriptPutsEveryTableAfterTheTablesItReferences()
+        public void CreateScriptPutsEveryTableAfterTheTablesItReferencesAndDropsKeysBeforeTables()
         {
             SchemeTable a = new SchemeTable { Name = "A", Schema = "" }, b = new SchemeTable { Name = "B", Schema = "" }, c = new SchemeTable { Name = "C", Schema = "" };
             foreach (SchemeTable table in new[] { a, b, c })
@@ -220,16 +220,24 @@ namespace Vision.DataAccess.Tests
             // C references A and then B, and B references A as well.
             foreach (SchemeTable[] pair in new[] { new[] { c, a }, new[] { c, b }, new[] { b, a } })
             {
-                SchemeRelation relation = new SchemeRelation { PKTable = pair[1], FKTable = pair[0] };
+                SchemeRelation relation = new SchemeRelation { Name = "FK_" + pair[0].Name + pair[1].Name, PKTable = pair[1], FKTable = pair[0] };
                 relation.PKColumns.Add(pair[1].Columns[0]);
                 relation.FKColumns.Add(pair[0].Columns[0]);
                 pair[0].Relations.Add(relation);
             }
+            a.Columns[0].SetPrimaryKeyValue(true);
+            SchemeSqlGenerator generator = Generator(ClientParams.DataSourceTypes.SqlServer);
 
-            string sql = Flat(Generator(ClientParams.DataSourceTypes.SqlServer).GenerateSchemeSql(new[] { c }));
+            string sql = Flat(generator.GenerateSchemeSql(new[] { c }));
 
             int nA = sql.IndexOf("CREATE TABLE [A]"), nB = sql.IndexOf("CREATE TABLE [B]"), nC = sql.IndexOf("CREATE TABLE [C]");
             Assert.True(nA >= 0 && nA < nB && nB < nC, sql);
+
+            // The foreign keys go first, then the primary key they point at, and the tables last.
+            generator.GenerateDropForeignKeys = generator.GenerateDropPrimaryKeys = true;
+            sql = Flat(generator.GenerateSchemeSql(new[] { c }));
+            int nDropFk = sql.LastIndexOf("DROP CONSTRAINT FK_"), nDropPk = sql.IndexOf("DROP CONSTRAINT PK_A_ID"), nDropTable = sql.IndexOf("drop table");
+            Assert.True(nDropFk >= 0 && nDropFk < nDropPk && nDropPk < nDropTable, sql);
         }
 
         [Theory]
