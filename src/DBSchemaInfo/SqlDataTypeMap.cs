@@ -779,7 +779,7 @@ namespace Vision.DataAccess.DBSchemaInfo
 			// Names containing "(max)" are keys as they are written. this["varchar(max)"] finds
 			// this entry, while "varchar" finds the sized type.
 			listTypes.Add( new DbTypeInfo( "varchar(max)", 130, typeof(string), 15, "SqlString"	, System.Data.DbType.AnsiString, ClientParams.DialectTypes.MsSql2005) { IsInsertable = true } );
-			listTypes.Add( new DbTypeInfo( "nvarchar(max)", 130, typeof(string), 15, "SqlString"	, System.Data.DbType.AnsiString, ClientParams.DialectTypes.MsSql2005) { IsInsertable = true } );
+			listTypes.Add( new DbTypeInfo( "nvarchar(max)", 130, typeof(string), 15, "SqlString"	, System.Data.DbType.String, ClientParams.DialectTypes.MsSql2005) { IsInsertable = true } );
 			listTypes.Add( new DbTypeInfo( "varbinary(max)", 128, typeof(byte[]), 21, "SqlBinary"	, System.Data.DbType.Binary, ClientParams.DialectTypes.MsSql2005) { IsInsertable = true } );
 			listTypes.Add( new DbTypeInfo( "date", 130, typeof(System.DateTime), 21, "SqlDateTime"	, System.Data.DbType.Date, ClientParams.DialectTypes.MsSql2008) { IsInsertable = true } );
 			listTypes.Add( new DbTypeInfo( "time", 130, typeof(System.TimeSpan), 21, "SqlDateTime"	, System.Data.DbType.Time, ClientParams.DialectTypes.MsSql2008) { IsInsertable = true } );
@@ -824,7 +824,7 @@ namespace Vision.DataAccess.DBSchemaInfo
 			listTypes.Add( new DbTypeInfo( "Float", 5, typeof(Double), 0, "" , System.Data.DbType.Decimal, ClientParams.DialectTypes.Oracle8i) );
 			listTypes.Add( new DbTypeInfo( "Interval Year", 200, typeof(string), 0,"" , System.Data.DbType.Int32, ClientParams.DialectTypes.Oracle8i) );
 			listTypes.Add( new DbTypeInfo( "Long", 201, typeof(string), 0, "" , System.Data.DbType.AnsiString, ClientParams.DialectTypes.Oracle8i) );
-			listTypes.Add( new DbTypeInfo( "NVarchar2", 202, typeof(string), 0, "" , System.Data.DbType.AnsiString, true, ClientParams.DialectTypes.Oracle8i) );
+			listTypes.Add( new DbTypeInfo( "NVarchar2", 202, typeof(string), 0, "" , System.Data.DbType.String, true, ClientParams.DialectTypes.Oracle8i) );
 			listTypes.Add( new DbTypeInfo( "NClob", 203, typeof(string), 0, "" , System.Data.DbType.String, ClientParams.DialectTypes.Oracle8i) );
 			listTypes.Add( new DbTypeInfo( "Raw", 204, typeof(byte[]), 0, "" , System.Data.DbType.Binary, true, ClientParams.DialectTypes.Oracle8i) );
 			listTypes.Add( new DbTypeInfo( "Rowid", 129, typeof(string), 0, "" , System.Data.DbType.AnsiString, ClientParams.DialectTypes.Oracle8i) );
@@ -840,12 +840,12 @@ namespace Vision.DataAccess.DBSchemaInfo
 			listTypes.Add( new DbTypeInfo( "integer", 131, typeof(Decimal), 0, "" , System.Data.DbType.Int32, ClientParams.DialectTypes.Oracle8i) );
 			listTypes.Add( new DbTypeInfo( "interval day", 200, typeof(string), 0, "" , System.Data.DbType.Object, ClientParams.DialectTypes.Oracle8i) );
 			listTypes.Add( new DbTypeInfo( "long raw", 205, typeof(byte[]), 0, "" , System.Data.DbType.Binary, ClientParams.DialectTypes.Oracle8i) );
-			listTypes.Add( new DbTypeInfo( "national char varying", 202, typeof(string), 0, "" , System.Data.DbType.AnsiString, ClientParams.DialectTypes.Oracle8i) );
-			listTypes.Add( new DbTypeInfo( "national character", 130, typeof(string), 0, "" , System.Data.DbType.AnsiString, ClientParams.DialectTypes.Oracle8i) );
-			listTypes.Add( new DbTypeInfo( "national character varying", 202, typeof(string), 0, "" , System.Data.DbType.AnsiString, ClientParams.DialectTypes.Oracle8i) );
-			listTypes.Add( new DbTypeInfo( "national char", 130, typeof(string), 0, "" , System.Data.DbType.AnsiString, ClientParams.DialectTypes.Oracle8i) );
+			listTypes.Add( new DbTypeInfo( "national char varying", 202, typeof(string), 0, "" , System.Data.DbType.String, ClientParams.DialectTypes.Oracle8i) );
+			listTypes.Add( new DbTypeInfo( "national character", 130, typeof(string), 0, "" , System.Data.DbType.StringFixedLength, ClientParams.DialectTypes.Oracle8i) );
+			listTypes.Add( new DbTypeInfo( "national character varying", 202, typeof(string), 0, "" , System.Data.DbType.String, ClientParams.DialectTypes.Oracle8i) );
+			listTypes.Add( new DbTypeInfo( "national char", 130, typeof(string), 0, "" , System.Data.DbType.StringFixedLength, ClientParams.DialectTypes.Oracle8i) );
 			listTypes.Add( new DbTypeInfo( "nchar", 130, typeof(string), 0, "" , System.Data.DbType.StringFixedLength , true, ClientParams.DialectTypes.Oracle8i) );
-			listTypes.Add( new DbTypeInfo( "nchar varying", 202, typeof(string), 0, "" , System.Data.DbType.AnsiString , true, ClientParams.DialectTypes.Oracle8i) );
+			listTypes.Add( new DbTypeInfo( "nchar varying", 202, typeof(string), 0, "" , System.Data.DbType.String , true, ClientParams.DialectTypes.Oracle8i) );
 			listTypes.Add( new DbTypeInfo( "numeric", 131, typeof(Decimal), 0, "" , System.Data.DbType.Decimal, true, true, ClientParams.DialectTypes.Oracle8i) );
 			listTypes.Add( new DbTypeInfo( "real", 5, typeof(Double), 0, "" , System.Data.DbType.Double, ClientParams.DialectTypes.Oracle8i) );
 			listTypes.Add( new DbTypeInfo( "smallint", 131, typeof(Decimal), 0, "" , System.Data.DbType.Int16, ClientParams.DialectTypes.Oracle8i) );

@@ -327,6 +327,17 @@ namespace Vision.DataAccess.Tests
         }
 
         [Theory]
+        [InlineData(ClientParams.DialectTypes.MsSql2008)]
+        [InlineData(ClientParams.DialectTypes.Oracle8i)]
+        public void UnicodeTextTypesAreSentAsUnicode(ClientParams.DialectTypes a_eDialect)
+        {
+            var unicode = SqlDataTypeMap.GetProviderMapType(a_eDialect).Where(t => t.NetType == typeof(string) && Regex.IsMatch(t.Name, "^(n|national )", RegexOptions.IgnoreCase)).ToList();
+
+            Assert.Contains(unicode, t => t.Name.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase));
+            Assert.All(unicode, t => Assert.Contains(t.DbType, new[] { System.Data.DbType.String, System.Data.DbType.StringFixedLength }));
+        }
+
+        [Theory]
         [InlineData("_integer", typeof(int[]))]
         [InlineData("_money", typeof(decimal))]
         public void PostgresArrayTypesAreArraysExceptForScalarLikeTypes(string a_strName, Type a_expected)
