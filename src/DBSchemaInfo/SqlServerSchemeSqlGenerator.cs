@@ -165,16 +165,26 @@ namespace Vision.DataAccess.DBSchemaInfo
 			StringBuilder sb = new StringBuilder();
 			if (!string.IsNullOrEmpty(a_table.Comment))
 				sb.AppendFormat(@"EXEC sys.sp_addextendedproperty @name=N'MS_Description', @value=N'{0}' ,@level0type=N'SCHEMA',@level0name=N'{1}',@level1type=N'TABLE',@level1name=N'{2}'" + "\n",
-					FixComment(a_table.Comment), ShortenAndWrapName(a_table.Schema), ShortenAndWrapName(a_table.Name));
+					FixComment(a_table.Comment), ShortenedName(a_table.Schema), ShortenedName(a_table.Name));
 
 			foreach (SchemeColumn column in a_table.Columns)
 			{
 				if (!string.IsNullOrEmpty(column.Comment))
 					sb.AppendFormat(@"EXEC sys.sp_addextendedproperty @name=N'MS_Description', @value=N'{0}' ,@level0type=N'SCHEMA',@level0name=N'{1}',@level1type=N'TABLE',@level1name=N'{2}',@level2type=N'COLUMN',@level2name=N'{3}'" + "\n",
-						FixComment(column.Comment), ShortenAndWrapName(a_table.Schema), ShortenAndWrapName(a_table.Name), ShortenAndWrapName(column.Name));
+						FixComment(column.Comment), ShortenedName(a_table.Schema), ShortenedName(a_table.Name), ShortenedName(column.Name));
 			}
 
 			return sb.ToString();
+		}
+
+		/// <summary>
+		/// The procedure takes the object names as literal values, so they are given shortened
+		/// like the created objects but not bracketed.
+		/// </summary>
+		private string ShortenedName(string a_strName)
+		{
+			string name;
+			return m_shortenedNameMapping != null && m_shortenedNameMapping.TryGetValue(a_strName, out name) ? name : a_strName;
 		}
 
 		protected override SqlDataTypeMap SqlDataTypeMap
@@ -257,9 +267,9 @@ namespace Vision.DataAccess.DBSchemaInfo
 		{
 			if (a_name?.EndsWith("varchar", StringComparison.OrdinalIgnoreCase) == true)
 			{
-				// Lengths above 8000 and lengths of zero or less, such as -1 for unlimited
-				// columns, map to (max). This covers varchar and nvarchar by suffix.
-				if (a_length > 8000 || a_length < 1)
+				// Lengths above the type's limit (8000, or 4000 for nvarchar) and lengths of zero
+				// or less, such as -1 for unlimited columns, map to (max).
+				if (a_length > (a_name.EndsWith("nvarchar", StringComparison.OrdinalIgnoreCase) ? 4000 : 8000) || a_length < 1)
 				{
 					return a_name + "(max)";
 				}

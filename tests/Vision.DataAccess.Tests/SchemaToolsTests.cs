@@ -382,6 +382,22 @@ namespace Vision.DataAccess.Tests
         }
 
         [Fact]
+        public void SqlServerScriptKeepsUnicodeTextWithinItsLimitAndNamesCommentedObjectsBare()
+        {
+            SchemeTable table = new SchemeTable { Name = "ORDER LINES", Schema = "dbo", Comment = "Pozycje" };
+            table.AddColumn(new SchemeColumn { Name = "LINE NOTE", DataTypeName = "nvarchar", CharMaxLength = 5000, Nullable = true, Comment = "Uwagi" });
+            table.AddColumn(new SchemeColumn { Name = "CODE", DataTypeName = "varchar", CharMaxLength = 5000, Nullable = true });
+            SchemeSqlGenerator generator = new SqlServerSchemeSqlGenerator(ClientParams.DialectTypes.MsSql2008);
+            generator.GenerateDropTables = false;
+
+            string sql = Flat(generator.GenerateSchemeSql(new[] { table }));
+
+            Assert.Contains("CREATE TABLE dbo.[ORDER LINES] ( [LINE NOTE] nvarchar(max) NULL, CODE varchar(5000) NULL )", sql);
+            Assert.Contains("@level0name=N'dbo',@level1type=N'TABLE',@level1name=N'ORDER LINES'", sql);
+            Assert.Contains("@level1name=N'ORDER LINES',@level2type=N'COLUMN',@level2name=N'LINE NOTE'", sql);
+        }
+
+        [Fact]
         public void ConditionBuilderWritesKeyConditionWhereAndUpdateBetweenTwoTables()
         {
             SchemeTable orders = ReadSnapshot().Tables["ORDERS"], copy = ReadSnapshot().Tables["ORDERS"];
