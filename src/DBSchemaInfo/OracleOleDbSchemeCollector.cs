@@ -136,7 +136,8 @@ namespace Vision.DataAccess.DBSchemaInfo
 
 		protected override DataTable GetDTViews(string a_strDataBaseName)
 		{
-			object[] oRestrictions = {null, a_strDataBaseName, null, "VIEW"};
+			// The Views schema set takes three restrictions (catalog, schema, name) and has no type.
+			object[] oRestrictions = {null, a_strDataBaseName, null};
 			DataTable dt = LoadInfo(OleDbSchemaGuid.Views, oRestrictions);
 
 			return dt;
