@@ -78,8 +78,6 @@ namespace Vision.DataAccess.ObjectLock
 
       idcCommand.Parameters.Add(DbFactory.GetDBParameter(this.m_sfFormatter.GetParameter("SessionGuid"), a_loItem.SessionGuid));
       a_loItem.UserId = this.ExecuteAndReturnUserId(idcCommand);
-      // ExecuteAndReturnUserId uses "as string", so a database null becomes null here and the
-      // comparison with string.Empty yields true.
       return a_loItem.UserId != string.Empty;
     }
 
@@ -99,7 +97,7 @@ namespace Vision.DataAccess.ObjectLock
       return this.ExecuteAndReturnUserId(idcCommand).Equals(a_loItem.UserId);
     }
     /// <summary>
-    /// Test whether the item is locked by any user (the procedure gives an empty user for a free item)
+    /// Test whether the item is locked by any user (a free item has an empty or null user)
     /// </summary>
     /// <param name="a_loItem">lock object instance</param>
     /// <returns>true whether the item is locked by any user</returns>
@@ -284,7 +282,8 @@ namespace Vision.DataAccess.ObjectLock
       a_idcCommand.Parameters.Add(dParamUser);
       this.ExecuteCommand(a_idcCommand);
 
-      return ((IDataParameter)a_idcCommand.Parameters["@UserId"]).Value as string;
+      // A free item may come back as a database null; it reads as an empty user, like no owner.
+      return ((IDataParameter)a_idcCommand.Parameters["@UserId"]).Value as string ?? string.Empty;
     }
 
     private IDbCommand GetCommand(string a_strStoreProcedureName)

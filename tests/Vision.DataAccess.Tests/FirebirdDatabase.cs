@@ -45,7 +45,7 @@ namespace Vision.DataAccess.Tests
                 AS BEGIN UPDATE OR INSERT INTO DTL_LOCK VALUES (:ItemId, :UserId); END",
             @"CREATE PROCEDURE GetItemLockingUser (ItemId INTEGER, SessionGuid CHAR(16) CHARACTER SET OCTETS)
                 RETURNS (UserId VARCHAR(255))
-                AS BEGIN UserId = COALESCE((SELECT DTL_USR_ID FROM DTL_LOCK WHERE DTL_ITEM_ID = :ItemId), ''); END",
+                AS BEGIN UserId = (SELECT DTL_USR_ID FROM DTL_LOCK WHERE DTL_ITEM_ID = :ItemId); END",
             @"CREATE PROCEDURE UnlockItem (ItemId INTEGER, SessionGuid CHAR(16) CHARACTER SET OCTETS)
                 AS BEGIN DELETE FROM DTL_LOCK WHERE DTL_ITEM_ID = :ItemId; END",
         };

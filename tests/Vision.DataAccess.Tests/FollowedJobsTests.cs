@@ -75,8 +75,13 @@ namespace Vision.DataAccess.Tests
             {
                 LockObj loAnn = new LockObj(7, Guid.Empty, Guid.Empty, "ann", Guid.NewGuid());
                 LockObj loBob = new LockObj(7, Guid.Empty, Guid.Empty, "bob", Guid.NewGuid());
+                LockObj loProbe = new LockObj(7, Guid.Empty, Guid.Empty, "eve", Guid.NewGuid());
+                // A free item has no owner: the procedure gives a database null.
+                Assert.False(oBob.GetLockOwner(loProbe));
                 // TryLock answers false when it took the lock, true when someone else holds it.
                 Assert.False(oAnn.TryLock(loAnn));
+                Assert.True(oBob.GetLockOwner(loProbe));
+                Assert.Equal("ann", loProbe.UserId);
                 Assert.True(oBob.TryLock(loBob));
                 oAnn.RemoveLock(loAnn);
                 Assert.False(oBob.TryLock(loBob));
