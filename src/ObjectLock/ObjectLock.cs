@@ -697,6 +697,7 @@ namespace Vision.DataAccess.ObjectLock
       if (!bLockFor)
       {
         //look for remove comment in the latest removal
+        lock (typeof(MemObjectLock))
         foreach (LockHistory lhItem in m_arlHistory)
         {
           if (lhItem.EventType == LockHistory.LOCK_HISTORY_EVENT.REMOVED)
