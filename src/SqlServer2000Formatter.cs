@@ -15,7 +15,7 @@ namespace Vision.DataAccess
 		public override string ReturnSelectPagedQuery(string a_strCmd, int a_nBegin, int a_nEnd, string a_strFieldID, AdditionalParameters additionalParameters)
 		{
 			string strInnerOrder;
-			string strRes = ReturnSelectPagedQueryWOOrder(a_strCmd, a_nBegin, a_nEnd, a_strFieldID, additionalParameters, out strInnerOrder);
+			string strRes = ReturnSelectPagedQueryWOOrder(a_strCmd, a_nBegin, a_nEnd, a_strFieldID, additionalParameters, false, out strInnerOrder);
 			if (!string.IsNullOrEmpty(strInnerOrder))
 			{
 				int nIndex;
@@ -50,7 +50,8 @@ namespace Vision.DataAccess
 
 			//ale najpierw musimy pobrać wewnętrznego sorta, pochodzącego z selecta - jako referencja do sortowania po numerach wewnątrz
 
-			StringBuilder res = new StringBuilder(ReturnSelectPagedQueryWOOrder(a_strCmd,a_nBegin,a_nEnd,a_strFieldID, additionalParameters, out string strInnerOrder));
+			StringBuilder res = new StringBuilder(ReturnSelectPagedQueryWOOrder(a_strCmd,a_nBegin,a_nEnd,a_strFieldID, additionalParameters,
+				!string.IsNullOrEmpty(a_strSortByField) && !string.IsNullOrEmpty(a_strSortBy), out string strInnerOrder));
 			//to teraz zależnie od zawartości innera gdy występuje i pola sortowanego,
 			//jeżeli występuje a_strSortByField to oczywiście musimy je dodać, po czym doczepić a_strSortBy 
 			//niekoniecznie muszą być ustawione obydwa pola, ale jeżeli a_strSortBy jest ustawiony
@@ -86,8 +87,9 @@ namespace Vision.DataAccess
 		/// <summary>
 		/// WO - without order, zwraca zapytanie bez klauzuli order
 		/// zwraca order w innerze, który modlewuje (potrzebne, rozbija sie na czesci)
+		/// a_bSorted: the caller sorts the page by a field, so the first page is also given as A.
 		/// </summary>
-		private string ReturnSelectPagedQueryWOOrder(string a_strCmd, int a_nBegin, int a_nEnd, string a_strFieldID, AdditionalParameters additionalParameters, out string a_strInnerOrder)
+		private string ReturnSelectPagedQueryWOOrder(string a_strCmd, int a_nBegin, int a_nEnd, string a_strFieldID, AdditionalParameters additionalParameters, bool a_bSorted, out string a_strInnerOrder)
 		{
 			if (a_strCmd == null)
 				throw new ArgumentNullException();
@@ -129,8 +131,8 @@ namespace Vision.DataAccess
 				// the outer order.
 				if (nIndex < 0 || (nBracketIndex >= 0 && nIndex < nBracketIndex))
 				{
-					// Points one past the end so the carried inner order is empty when the order
-					// was added here.
+					// Points one past the old end, where the ORDER BY added here starts, so the
+					// carried inner order is that clause.
 					nIndex = strCmd.Length + 1;
 					strCmd = strCmd + " ORDER BY " + a_strFieldID;
 				}
@@ -147,8 +149,8 @@ namespace Vision.DataAccess
 
 			if (a_nBegin == 0)
 			{
-				sbCmd.AppendFormat("{3}SELECT {2}TOP {0} {1}", a_nEnd, strCmd, strDistinctCommand, strWithCommand);
-				a_strInnerOrder = "";
+				sbCmd.AppendFormat(a_bSorted ? "{3}SELECT A.* FROM (SELECT {2}TOP {0} {1})A" : "{3}SELECT {2}TOP {0} {1}", a_nEnd, strCmd, strDistinctCommand, strWithCommand);
+				a_strInnerOrder = a_bSorted && nIndex >= 0 ? strCmd.Substring(nIndex) : "";
 			}
 			else
 			{

@@ -15,8 +15,8 @@ namespace Vision.DataAccess
 
 		public override string ReturnSelectPagedQuery(string a_strCmd, int a_nBegin, int a_nEnd, string a_strFieldID, string a_strSortBy, string a_strSortByField, AdditionalParameters additionalParameters)
 		{
-			// The first page needs no ROW_NUMBER; the TOP form is used.
-			if (a_nBegin == 0)
+			// The first page needs no ROW_NUMBER unless it is sorted by a field; the TOP form is used.
+			if (a_nBegin == 0 && string.IsNullOrEmpty(a_strSortByField))
 				return base.ReturnSelectPagedQuery(a_strCmd, a_nBegin, a_nEnd, a_strFieldID, a_strSortBy, a_strSortByField, additionalParameters);
 			else
 			{

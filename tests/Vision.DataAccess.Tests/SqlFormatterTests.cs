@@ -106,6 +106,15 @@ namespace Vision.DataAccess.Tests
                 Formatter(a_eType).ReturnSelectPagedQuery(a_strWith + Cm_strPageCmd + " ORDER BY CU_NAME DESC", a_nBegin, 20, "CU_ID", null));
         }
 
+        [Theory]
+        [InlineData(DataSourceTypes.SqlServer, Cm_strWith, Cm_strWith + "SELECT A.* FROM (SELECT TOP 20 CU_ID, CU_NAME FROM CUSTOMER WHERE CU_CITY = 'X' ORDER BY CU_ID)A ORDER BY A.[CU_NAME] DESC")]
+        [InlineData(DataSourceTypes.SqlServer2005, "", "SELECT * FROM ( SELECT TOP 20 ROW_NUMBER() OVER (ORDER BY [CU_NAME] DESC, CU_ID) as RowNumber, * "
+            + "FROM (SELECT CU_ID, CU_NAME FROM CUSTOMER WHERE CU_CITY = 'X')S )T where T.RowNumber BETWEEN 1 AND 20 ORDER BY T.RowNumber")]
+        public void FirstPageKeepsTheRequestedSort(DataSourceTypes a_eType, string a_strWith, string a_strExpected)
+        {
+            Assert.Equal(a_strExpected, Formatter(a_eType).ReturnSelectPagedQuery(a_strWith + Cm_strPageCmd, 0, 20, "CU_ID", "DESC", "CU_NAME", null));
+        }
+
         [Fact]
         public void LaterPageOfACommandWithoutOrderNeedsNoOrderWhenTheKeyIsNotAttached()
         {
