@@ -840,24 +840,28 @@ namespace Vision.DataAccess
                     arrESl = new ArrayList();
                 }
 
-                // Zaktualizuj komende ale nie wykonuj jej
-                InitDeleteCommand(a_dbComm, a_entity);
-                // Dodaj ostatnia komende
-                arrESl.Add(a_dbComm.CommandText);
                 // Ustaw lista sql formatter dla multicommand
                 SqlFormatter sqlFormatter = m_dbFactory.GetFormatterInstance();
 
-                if (sqlFormatter.FillMultiCommand(a_dbComm, arrESl))
+                // The aggregate's deletes run first and on their own, so that their rows do not
+                // count as the entity's own row below.
+                if (arrESl.Count > 0)
                 {
-                    // The combined batch's total must be above zero or the delete is treated as a
-                    // concurrency failure; when the formatter cannot batch, ExecuteMultiCommand
-                    // runs each statement and returns its own count.
-                    iRecAffected = a_dbComm.ExecuteNonQuery();
+                    if (sqlFormatter.FillMultiCommand(a_dbComm, arrESl))
+                    {
+                        a_dbComm.ExecuteNonQuery();
+                    }
+                    else
+                    {
+                        sqlFormatter.ExecuteMultiCommand(arrESl);
+                    }
+                    a_dbComm.CommandText = string.Empty;
                 }
-                else
-                {
-                    iRecAffected = sqlFormatter.ExecuteMultiCommand(arrESl);
-                }
+
+                // Zaktualizuj komende
+                InitDeleteCommand(a_dbComm, a_entity);
+                // The count must be above zero or the delete is treated as a concurrency failure.
+                iRecAffected = a_dbComm.ExecuteNonQuery();
                 OnAfterDelete(this, new EntityEventArgs(a_entity));
             }
             finally

@@ -87,6 +87,55 @@ namespace Vision.DataAccess.Tests
             }
         }
 
+        /// <summary>A CustomerDA whose customers take their ORDERS rows along when deleted.</summary>
+        private class CustomerWithOrdersDA : CustomerDA
+        {
+            public CustomerWithOrdersDA(ClientParams a_oParams) : base(a_oParams) { }
+
+            public override void DeleteAgregate(object a_objID, ArrayList a_arlSQL, bool a_bFromParent)
+            {
+                SqlFormatter sqlFormatter = m_dbFactory.GetFormatterInstance();
+                sqlFormatter.AddTable("ORDERS");
+                sqlFormatter.AddWhere("OR_CUSTOMER_ID", OP_TYPE.EQUAL, a_objID);
+                sqlFormatter.UsingParameters = false;
+                a_arlSQL.Add(sqlFormatter.ReturnDeleteQuery());
+            }
+
+            public int RunForCustomer(object a_oCustomerID, string a_strSql)
+            {
+                IDbCommand cmd = DbFactory.GetDBCommand();
+                cmd.CommandText = a_strSql;
+                cmd.Parameters.Add(DbFactory.GetDBParameter("@CU_ID", a_oCustomerID));
+                return Convert.ToInt32(a_strSql.StartsWith("INSERT") ? ExecuteCommand(cmd) : LoadScalar(cmd));
+            }
+        }
+
+        [Fact]
+        public void DeleteTakesTheChildRowsAlongButAStaleDeleteTakesNothing()
+        {
+            using (CustomerWithOrdersDA da = new CustomerWithOrdersDA(m_db.NewClientParams()))
+            {
+                Customer cust = AddCustomer(da, "Theta", "Sopot");
+                da.RunForCustomer(cust.ID, "INSERT INTO ORDERS (OR_CUSTOMER_ID, OR_AMOUNT) VALUES (@CU_ID, 1)");
+                const string strCount = "SELECT COUNT(*) FROM ORDERS WHERE OR_CUSTOMER_ID = @CU_ID";
+                Customer stale = (Customer)da.Load(cust.ID).First;
+                Customer loaded = (Customer)da.Load(cust.ID).First;
+                loaded.City = "Hel";
+                da.SaveBase(loaded);
+
+                // The row's TIME_STAMP moved on, so the stale copy's delete is refused whole.
+                stale.Delete();
+                Assert.Throws<DBConcurrencyException>(() => da.SaveBase(stale));
+                Assert.Equal(1, da.RunForCustomer(cust.ID, strCount));
+
+                Customer current = (Customer)da.Load(cust.ID).First;
+                current.Delete();
+                da.SaveBase(current);
+                Assert.True(da.Load(cust.ID).IsEmpty);
+                Assert.Equal(0, da.RunForCustomer(cust.ID, strCount));
+            }
+        }
+
         [Fact]
         public void AuditedDAStampsCreatorAndModifierFromUserID()
         {
