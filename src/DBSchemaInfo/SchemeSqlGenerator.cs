@@ -780,15 +780,22 @@ namespace Vision.DataAccess.DBSchemaInfo
 
 		public string ShortenAndWrapName(string a_strName)
 		{
+			return WrapName(ShortenedName(a_strName));
+		}
+
+		/// <summary>
+		/// The name as the mapping shortens it. Names missing from the mapping, or any name when
+		/// shortening is off, stay as they are.
+		/// </summary>
+		protected string ShortenedName(string a_strName)
+		{
 			string name;
-			// Names missing from the mapping, or any name when shortening is off, are only
-			// wrapped.
 			if (m_shortenedNameMapping == null || !m_shortenedNameMapping.TryGetValue(a_strName, out name))
 			{
 				name = a_strName;
 			}
 
-			return WrapName(name);
+			return name;
 		}
 
 		/// <summary>

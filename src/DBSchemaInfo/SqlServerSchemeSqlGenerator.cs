@@ -162,6 +162,8 @@ namespace Vision.DataAccess.DBSchemaInfo
 		/// <returns></returns>
 		protected override string GenerateTableCommentSql(SchemeTable a_table)
 		{
+			// The procedure takes the object names as literal values, so they are given shortened
+			// like the created objects but not bracketed.
 			StringBuilder sb = new StringBuilder();
 			if (!string.IsNullOrEmpty(a_table.Comment))
 				sb.AppendFormat(@"EXEC sys.sp_addextendedproperty @name=N'MS_Description', @value=N'{0}' ,@level0type=N'SCHEMA',@level0name=N'{1}',@level1type=N'TABLE',@level1name=N'{2}'" + "\n",
@@ -175,16 +177,6 @@ namespace Vision.DataAccess.DBSchemaInfo
 			}
 
 			return sb.ToString();
-		}
-
-		/// <summary>
-		/// The procedure takes the object names as literal values, so they are given shortened
-		/// like the created objects but not bracketed.
-		/// </summary>
-		private string ShortenedName(string a_strName)
-		{
-			string name;
-			return m_shortenedNameMapping != null && m_shortenedNameMapping.TryGetValue(a_strName, out name) ? name : a_strName;
 		}
 
 		protected override SqlDataTypeMap SqlDataTypeMap
