@@ -50,14 +50,14 @@ namespace Vision.DataAccess
 
 			//ale najpierw musimy pobrać wewnętrznego sorta, pochodzącego z selecta - jako referencja do sortowania po numerach wewnątrz
 
-			StringBuilder res = new StringBuilder(ReturnSelectPagedQueryWOOrder(a_strCmd,a_nBegin,a_nEnd,a_strFieldID, additionalParameters,
-				!string.IsNullOrEmpty(a_strSortByField) && !string.IsNullOrEmpty(a_strSortBy), out string strInnerOrder));
+			bool bSorted = !string.IsNullOrEmpty(a_strSortByField) && !string.IsNullOrEmpty(a_strSortBy);
+			StringBuilder res = new StringBuilder(ReturnSelectPagedQueryWOOrder(a_strCmd,a_nBegin,a_nEnd,a_strFieldID, additionalParameters, bSorted, out string strInnerOrder));
 			//to teraz zależnie od zawartości innera gdy występuje i pola sortowanego,
 			//jeżeli występuje a_strSortByField to oczywiście musimy je dodać, po czym doczepić a_strSortBy 
 			//niekoniecznie muszą być ustawione obydwa pola, ale jeżeli a_strSortBy jest ustawiony
 			//to musi być ustawiony a_strSortByField
 
-			if (!string.IsNullOrEmpty(a_strSortByField) && !string.IsNullOrEmpty(a_strSortBy) && !string.IsNullOrEmpty(strInnerOrder))
+			if (bSorted && !string.IsNullOrEmpty(strInnerOrder))
 			{
 				// If no ORDER BY was carried over, the sort field starts a new clause; otherwise
 				// it is appended after a comma.
